@@ -50,6 +50,8 @@ namespace ETCPRO6
             DataBaseRegistration2,          //グループ名:[すべて]ではDB登録できません。
             DataBaseRegistration3,          //カードNO:[XXXXXXXXXXXX],グループ名:[ＯＯＯＯＯ]でDB登録を行います。よろしいですか?
             DataBaseRegistration4,          //DB登録が完了しました。
+            DataBaseRegistration6,          //カードNO:[XXXXXXXXXXXX]ではDB登録できません。
+            DataBaseRegistration7,          //カードNO:[XXXXXX]ではDB登録できません。（Futansha3）
 
             DataBaseRead,                   //"DB登録を行わずに DB読込を行うと現在表示されている利用履歴は削除されます。よろしいですか?"
 
@@ -320,6 +322,19 @@ namespace ETCPRO6
             strMessage += "]ではDB登録できません。";
             clsStMsgBoxItem.strMessage = strMessage;
             _dicMesageType.Add(EN_MessageType.DataBaseRegistration1, clsStMsgBoxItem);
+
+
+            //カードNO:[XXXXXXXXXXXX]ではDB登録できません。
+            strMessage = "カードNO:[";
+            strMessage += en_SoftType == FrmMain.EN_SoftType.ETC ? new String('0', 19) : new String('0', 6);
+            strMessage += "]ではDB登録できません。";
+            clsStMsgBoxItem.strMessage = strMessage;
+            _dicMesageType.Add(EN_MessageType.DataBaseRegistration6, clsStMsgBoxItem);
+
+            //カードNO:[XXXXXX]ではDB登録できません。（Futansha3）
+            strMessage = "カードNO:[" + new String('0', 6) + "]ではDB登録できません。";
+            clsStMsgBoxItem.strMessage = strMessage;
+            _dicMesageType.Add(EN_MessageType.DataBaseRegistration7, clsStMsgBoxItem);
 
 
             //グループ名:[すべて]ではDB登録できません。

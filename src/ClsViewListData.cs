@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.Dynamic;
 using System.Reflection.Emit;
-using onetapCom;
 using System.Drawing;
 
 namespace ETCPRO6

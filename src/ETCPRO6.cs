@@ -85,6 +85,17 @@ namespace ETCPRO6
 		public const int CMD_AC_LEN = 2;	// ACコマンドのデータ長
 		public const int CMD_CS_LEN = 7;	// CSコマンドのデータ長
 		public const int CMD_LD_LEN = 25;	// LDコマンドのデータ長
+
+		/// <summary>
+		/// 受信フレーム第一バイトの定数（EN_FirstByte と同値、case ラベル用）
+		/// </summary>
+		public static class ConstDef
+		{
+			public const byte STX = (byte)EN_FirstByte.STX;
+			public const byte ENQ = (byte)EN_FirstByte.ENQ;
+			public const byte ACK = (byte)EN_FirstByte.ACK;
+			public const byte NAK = (byte)EN_FirstByte.NAK;
+		}
 	}
 	
 	// ************************************************************************
@@ -927,6 +938,17 @@ namespace ETCPRO6
         #endregion
 
     }
+
+	// ************************************************************************
+	/// <summary>
+	/// 受信コマンドデータの取得・設定インターフェース
+	/// </summary>
+	// ************************************************************************
+	public interface ICmdReadData<T>
+	{
+		void GetData(ref T data);
+		void SetData(T data);
+	}
 
 	// ************************************************************************
 	/// <summary>

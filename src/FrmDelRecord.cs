@@ -11,7 +11,7 @@ namespace ETCPRO6
         /// This holds the confirmed card number. It is assigned only when the dialog ends with OK.
         /// </summary>
         public string _strSelectNumber;
-        FrmMain.EN_SoftType _SoftType = FrmMain.EN_SoftType.DTSLibrary;
+        FrmMain.EN_SoftType _SoftType = FrmMain.EN_SoftType.ETC;
         bool _ComboBoxCardNoZerGrayFlag = false;
 
         private System.ComponentModel.IContainer components;
@@ -39,7 +39,7 @@ namespace ETCPRO6
             cboCardNo.MeasureItem += ComboBox_MeasureItem;
             // This caps only what is typed into the edit box. Listed items are not trimmed to this
             // length.
-            cboCardNo.MaxLength = (_SoftType == FrmMain.EN_SoftType.DTSLibrary) ? 19 : 6;
+            cboCardNo.MaxLength = (_SoftType == FrmMain.EN_SoftType.ETC) ? 19 : 6;
             // The draw handler is chosen once here. Changing the gray flag later has no effect.
             if (_ComboBoxCardNoZerGrayFlag)
             {

@@ -251,7 +251,7 @@ namespace ETCPRO6
         /// the control states are applied. Callers pass 1 at the start of an operation and 2 at the
         /// end, and only 1 and 2 are handled by the ControlEnable methods.
         /// </summary>
-        public void ButtonEnableSetting(EN_DispEnableType en_dtype, int stsflag)
+        public void ButtonEnableSetting(EN_DispEnableType en_dtype, int stsflag = 0)
         {
             switch (en_dtype)
             {

@@ -1,4 +1,3 @@
-using ETCPRO6.FormParts;
 using System;
 using System.Data;
 using System.IO.Ports;
@@ -97,7 +96,7 @@ namespace ETCPRO6
                         break;
                     // A timeout resets the same flags as a failed open, so the screen drops back
                     // to the no-connection state.
-                    case ClsCmdComPort.EN_RevStatus.Time: // Timeout;
+                    case ClsCmdComPort.EN_RevStatus.TimeOut: // Timeout;
                         // 印字未確認のため直前の印字中の設定を解除しておく
                         ClsGlobal.clsCmdComPort._comRead.PrintFlag = false;
                         ClsGlobal.clsCmdComPort._comSend.PrintFlag = false;

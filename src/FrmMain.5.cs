@@ -29,8 +29,11 @@ namespace ETCPRO6
 
         public enum EN_SoftType
         {
+            ETC,
             Normal,
-            Bouei
+            Bouei,
+            Futansha3,
+            DTSLibrary = ETC
         }
 
         private enum PopUpCopyType

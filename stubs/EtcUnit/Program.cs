@@ -1,0 +1,1 @@
+class EtcUnitPlaceholder { static void Main() {} }
