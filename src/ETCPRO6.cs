@@ -332,16 +332,16 @@ namespace ETCPRO6
 			// 乗継経路情報
 			for(i=0; i < 2; i++)
 			{
-				b = bytData[3 + i * 8];
-				// Each route block is 8 bytes (i*8): country code is 8 bits of the first byte plus
+				b = bytData[3 + i * 6];
+				// Each route block is 6 bytes (i*6): country code is 8 bits of the first byte plus
 				// the top 2 bits of the next, giving a 10-bit value; operator ID is the low 6 bits
 				// of that byte plus the following byte, 14 bits.
-				_dataLD.intCountryCode[i] = (b<<2)|((bytData[4 + i*8]>>6)&0x03);
-				_dataLD.intJigyousyaID[i] = ((bytData[4+i*8]&0x3F)<<8)|bytData[5+i*8];
+				_dataLD.intCountryCode[i] = (b<<2)|((bytData[4 + i*6]>>6)&0x03);
+				_dataLD.intJigyousyaID[i] = ((bytData[4+i*6]&0x3F)<<8)|bytData[5+i*6];
 				// Route and interchange numbers are BCD digits packed in nibbles. For example,
 				// bytes 6/7 = 0x_1, 0x2_ give route 12.
-				_dataLD.intRouteNumber[i] = ((bytData[6+i*8]&0x0F)*10)+((bytData[7+i*8]>>4)&0x0F);
-				_dataLD.intInterchangeNumber[i] = ((bytData[7+i*8]&0x0F)*100)+(((bytData[8+i*8]>>4)&0x0F)*10)+(bytData[8+i*8]&0x0F);
+				_dataLD.intRouteNumber[i] = ((bytData[6+i*6]&0x0F)*10)+((bytData[7+i*6]>>4)&0x0F);
+				_dataLD.intInterchangeNumber[i] = ((bytData[7+i*6]&0x0F)*100)+(((bytData[8+i*6]>>4)&0x0F)*10)+(bytData[8+i*6]&0x0F);
 			}
 			// 通行年
 			// 通行月
