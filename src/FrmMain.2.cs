@@ -785,8 +785,8 @@ namespace ETCPRO6
                     enMessageType = ClsMessage.EN_MessageType.CsvOutput3;
                     MsgItem = ClsMessage.GetMsgItem(enMessageType, strFilePath);
                     dlgResType = DispMessageResult(MsgItem);
-                    // The answer is read this way: No means overwrite the file, Yes means the
-                    // writer is called without the overwrite flag, and Cancel loops back to the
+                    // The answer is read this way: Yes means overwrite the file, No means append
+                    // to it (the writer's flag is true for append), and Cancel loops back to the
                     // save dialog.
                     blnOverwrite = dlgResType == System.Windows.Forms.DialogResult.No ? true : false;
                 }

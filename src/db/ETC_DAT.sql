@@ -1,0 +1,56 @@
+-- ETC_DAT.mdb: 利用履歴データベース
+-- TBL_ETC_TEMP: カード読込みしたばかりの利用履歴（選択・自動番号は画面用）
+CREATE TABLE TBL_ETC_TEMP (
+    主キー        INTEGER PRIMARY KEY AUTOINCREMENT,
+    選択          BIT,
+    自動番号      INT,
+    ご利用日      TEXT,
+    通過時間      TEXT,
+    通行料金      TEXT,
+    車種          TEXT,
+    入口料金所    TEXT,
+    出口料金所    TEXT,
+    DATE_TIME     TEXT,
+    CARD_ID       TEXT,
+    カードNO      TEXT,
+    GROUP_NAME    TEXT,
+    グループ名    TEXT,
+    CAR_CODE      INT,
+    JID_IN        INT,
+    JID_IN_NAME   TEXT,
+    JID_OUT       INT,
+    JID_OUT_NAME  TEXT,
+    ITC_IN        TEXT,
+    ITC_OUT       TEXT,
+    PASS_MONEY    INT,
+    PASS_UNIT     TEXT,
+    REG_DATE      TEXT,
+    REG_TIME      TEXT
+);
+
+-- TBL_ETC_DATA: 登録済みの利用履歴
+CREATE TABLE TBL_ETC_DATA (
+    主キー        INTEGER PRIMARY KEY AUTOINCREMENT,
+    ご利用日      TEXT,
+    通過時間      TEXT,
+    通行料金      TEXT,
+    車種          TEXT,
+    入口料金所    TEXT,
+    出口料金所    TEXT,
+    DATE_TIME     TEXT,
+    CARD_ID       TEXT,
+    カードNO      TEXT,
+    GROUP_NAME    TEXT,
+    グループ名    TEXT,
+    CAR_CODE      INT,
+    JID_IN        INT,
+    JID_IN_NAME   TEXT,
+    JID_OUT       INT,
+    JID_OUT_NAME  TEXT,
+    ITC_IN        TEXT,
+    ITC_OUT       TEXT,
+    PASS_MONEY    INT,
+    PASS_UNIT     TEXT,
+    REG_DATE      TEXT,
+    REG_TIME      TEXT
+);
