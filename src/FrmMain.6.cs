@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -52,7 +51,7 @@ namespace ETCPRO6
                         lstDataLDs.Add(dataLDCopy);
 
                         // 進捗表示（最大値100）
-                        StatusBarProgressValue(Math.Min(lstDataLDs.Count, 100));
+                        StatusBarProgressValue(lstDataLDs.Count);
 
                         intSelCmdLR = (int)ComCommand.EN_CmdLR.OneOld;
                     }
