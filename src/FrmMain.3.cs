@@ -702,7 +702,7 @@ namespace ETCPRO6
         }
         private void ControlEnable_StandardPrinting()
         {
-            // 標準印刷
+            // 標準印刷（デスクトップ印刷・CSV出力も同じ）
             int istsflg = ClsStatusInfo.OperatingCondition;
             bool[] blnFlag = new bool[7];
             switch (istsflg)
@@ -782,163 +782,13 @@ namespace ETCPRO6
         }
         private void ControlEnable_DesktopPrinting()
         {
-            // デスクトップ印刷
-            int istsflg = ClsStatusInfo.OperatingCondition;
-            bool[] blnFlag = new bool[7];
-            switch (istsflg)
-            {
-                case 1:
-                    pnlGroupSelect.Enabled = false;
-                    pnlCardSelect.Enabled = false;
-                    _optSelectMode_0.Enabled = false;
-                    _optSelectMode_1.Enabled = false;
-                    btnDateStart.Enabled = false;
-                    dtpDateStart.Enabled = false;
-                    dtpTimeStart.Enabled = false;
-                    btnDateEnd.Enabled = false;
-                    dtpDateEnd.Enabled = false;
-                    dtpTimeEnd.Enabled = false;
-
-                    btnCardRead.Enabled = false;// カード読込　ボタン
-                    btnViewCls.Enabled = false;// 画面クリア　ボタン
-                    btnDBEntry.Enabled = false;// 生データ登録　ボタン
-                    btnDBRead.Enabled = false;// データ表示　ボタン
-                    btnDBDelete.Enabled = false;// DB参照　ボタン
-                    btnPrintDefault.Enabled = false;// 標準印刷　ボタン 
-                    btnPrintDesktop.Enabled = false;// デスクトップ印刷　ボタン 
-                    btnCSVOutput.Enabled = false;// CSV出力　ボタン 
-
-                    mnuCSVOutput.Enabled = false; // マルチドキュメントメニューCSV出力　項目 Enable
-                    mnuPrintDefault.Enabled = false; // マルチドキュメントメニュー標準印刷　項目 Enable
-                    mnuPrintDesktop.Enabled = false; // マルチドキュメントメニューデスクトップ印刷　項目 Enable
-                    mnuRecordCheck.Enabled = false; // マルチドキュメントメニューデータ削除　項目 Enable
-                    mnuRecordDelete.Enabled = false; // マルチドキュメントメニューデータ削除サブメニュー　項目 Enable
-
-                    mnuEdit.Enabled = false;// マルチドキュメントメニュー
-                    mnuConfig.Enabled = false;// マルチドキュメントメニュー
-                    mnuHelp.Enabled = false;// マルチドキュメントメニュー
-                    break;
-                case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
-                    blnFlag[1] = true;
-                    blnFlag[2] = dataGridView1.Rows.Count > 0;
-                    blnFlag[3] = blnFlag[2] && ClsStatusInfo.PrnConnectFlag;
-                    blnFlag[4] = intCO02Cnt > 0;
-                    // 表示中の利用履歴に合わせて戻す（カード読込み：画面クリア・DB登録、DB読込み：DB削除・重複レコード表示）
-                    blnFlag[5] = blnFlag[2] && dataGridView1.Tag.Equals("カード読込み");
-                    blnFlag[6] = blnFlag[2] && dataGridView1.Tag.Equals("DB読込み");
-
-                    pnlGroupSelect.Enabled = blnFlag[1];
-                    pnlCardSelect.Enabled = blnFlag[1];
-                    _optSelectMode_0.Enabled = blnFlag[1];
-                    _optSelectMode_1.Enabled = blnFlag[1];
-                    btnDateStart.Enabled = blnFlag[1];
-                    dtpDateStart.Enabled = blnFlag[1];
-                    dtpTimeStart.Enabled = blnFlag[1];
-                    btnDateEnd.Enabled = blnFlag[1];
-                    dtpDateEnd.Enabled = blnFlag[1];
-                    dtpTimeEnd.Enabled = blnFlag[1];
-
-                    btnCardRead.Enabled = blnFlag[0];
-                    btnViewCls.Enabled = blnFlag[5];
-                    btnDBEntry.Enabled = blnFlag[5];
-                    btnDBRead.Enabled = blnFlag[4];
-                    btnDBDelete.Enabled = blnFlag[6];
-                    btnPrintDefault.Enabled = blnFlag[2];
-                    btnPrintDesktop.Enabled = blnFlag[3];
-                    btnCSVOutput.Enabled = blnFlag[2];
-
-                    mnuCSVOutput.Enabled = blnFlag[2];
-                    mnuPrintDefault.Enabled = blnFlag[2];
-                    mnuPrintDesktop.Enabled = blnFlag[3];
-                    mnuRecordCheck.Enabled = blnFlag[6] && ClsGlobal.clsCardNumberInpInfo.CheckZero; // マルチドキュメントメニューデータ削除　項目 Enable
-                    mnuRecordDelete.Enabled = blnFlag[0]; // マルチドキュメントメニュー
-
-                    mnuEdit.Enabled = blnFlag[1];// マルチドキュメントメニュー
-                    mnuConfig.Enabled = blnFlag[1];// マルチドキュメントメニュー
-                    mnuHelp.Enabled = blnFlag[1];// マルチドキュメントメニュー
-                    break;
-            }
+            // デスクトップ印刷（標準印刷と同じ）
+            ControlEnable_StandardPrinting();
         }
         private void ControlEnable_CsvOutput()
         {
-            // CSV出力
-            int istsflg = ClsStatusInfo.OperatingCondition;
-            bool[] blnFlag = new bool[7];
-            switch (istsflg)
-            {
-                case 1:
-                    pnlGroupSelect.Enabled = false;
-                    pnlCardSelect.Enabled = false;
-                    _optSelectMode_0.Enabled = false;
-                    _optSelectMode_1.Enabled = false;
-                    btnDateStart.Enabled = false;
-                    dtpDateStart.Enabled = false;
-                    dtpTimeStart.Enabled = false;
-                    btnDateEnd.Enabled = false;
-                    dtpDateEnd.Enabled = false;
-                    dtpTimeEnd.Enabled = false;
-
-                    btnCardRead.Enabled = false;// カード読込　ボタン
-                    btnViewCls.Enabled = false;// 画面クリア　ボタン
-                    btnDBEntry.Enabled = false;// 生データ登録　ボタン
-                    btnDBRead.Enabled = false;// データ表示　ボタン
-                    btnDBDelete.Enabled = false;// DB参照　ボタン
-                    btnPrintDefault.Enabled = false;// 標準印刷　ボタン 
-                    btnPrintDesktop.Enabled = false;// デスクトップ印刷　ボタン 
-                    btnCSVOutput.Enabled = false;// CSV出力　ボタン 
-
-                    mnuCSVOutput.Enabled = false; // マルチドキュメントメニューCSV出力　項目 Enable
-                    mnuPrintDefault.Enabled = false; // マルチドキュメントメニュー標準印刷　項目 Enable
-                    mnuPrintDesktop.Enabled = false; // マルチドキュメントメニューデスクトップ印刷　項目 Enable
-                    mnuRecordCheck.Enabled = false; // マルチドキュメントメニューデータ削除　項目 Enable
-                    mnuRecordDelete.Enabled = false; // マルチドキュメントメニューデータ削除サブメニュー　項目 Enable
-
-                    mnuEdit.Enabled = false;// マルチドキュメントメニュー
-                    mnuConfig.Enabled = false;// マルチドキュメントメニュー
-                    mnuHelp.Enabled = false;// マルチドキュメントメニュー
-                    break;
-                case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
-                    blnFlag[1] = true;
-                    blnFlag[2] = dataGridView1.Rows.Count > 0;
-                    blnFlag[3] = blnFlag[2] && ClsStatusInfo.PrnConnectFlag;
-                    blnFlag[4] = intCO02Cnt > 0;
-                    // 表示中の利用履歴に合わせて戻す（カード読込み：画面クリア・DB登録、DB読込み：DB削除・重複レコード表示）
-                    blnFlag[5] = blnFlag[2] && dataGridView1.Tag.Equals("カード読込み");
-                    blnFlag[6] = blnFlag[2] && dataGridView1.Tag.Equals("DB読込み");
-
-                    pnlGroupSelect.Enabled = blnFlag[1];
-                    pnlCardSelect.Enabled = blnFlag[1];
-                    _optSelectMode_0.Enabled = blnFlag[1];
-                    _optSelectMode_1.Enabled = blnFlag[1];
-                    btnDateStart.Enabled = blnFlag[1];
-                    dtpDateStart.Enabled = blnFlag[1];
-                    dtpTimeStart.Enabled = blnFlag[1];
-                    btnDateEnd.Enabled = blnFlag[1];
-                    dtpDateEnd.Enabled = blnFlag[1];
-                    dtpTimeEnd.Enabled = blnFlag[1];
-
-                    btnCardRead.Enabled = blnFlag[0];
-                    btnViewCls.Enabled = blnFlag[5];
-                    btnDBEntry.Enabled = blnFlag[5];
-                    btnDBRead.Enabled = blnFlag[4];
-                    btnDBDelete.Enabled = blnFlag[6];
-                    btnPrintDefault.Enabled = blnFlag[2];
-                    btnPrintDesktop.Enabled = blnFlag[3];
-                    btnCSVOutput.Enabled = blnFlag[2];
-
-                    mnuCSVOutput.Enabled = blnFlag[2];
-                    mnuPrintDefault.Enabled = blnFlag[2];
-                    mnuPrintDesktop.Enabled = blnFlag[3];
-                    mnuRecordCheck.Enabled = blnFlag[6] && ClsGlobal.clsCardNumberInpInfo.CheckZero; // マルチドキュメントメニューデータ削除　項目 Enable
-                    mnuRecordDelete.Enabled = blnFlag[0]; // マルチドキュメントメニュー
-
-                    mnuEdit.Enabled = blnFlag[1];// マルチドキュメントメニュー
-                    mnuConfig.Enabled = blnFlag[1];// マルチドキュメントメニュー
-                    mnuHelp.Enabled = blnFlag[1];// マルチドキュメントメニュー
-                    break;
-            }
+            // CSV出力（標準印刷と同じ）
+            ControlEnable_StandardPrinting();
         }
         private void ControlEnable_DuplicateRecordDisplay()
         {
