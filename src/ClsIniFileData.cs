@@ -81,9 +81,9 @@ namespace ETCPRO6
                                                                                         Assembly.GetExecutingAssembly(),
                                                                                         typeof(AssemblyTitleAttribute));
 
-            // Registry key under the current user, named after the assembly title. It fails with a
-            // null reference if the assembly has no AssemblyTitle attribute.
-            _strRegiPath = @"HKEY_CURRENT_USER\Software\VB and VBA Program Settings\" + AssemblyTitle.Title;
+            // Registry key path below HKEY_CURRENT_USER, named after the assembly title. It fails
+            // with a null reference if the assembly has no AssemblyTitle attribute.
+            _strRegiPath = @"Software\VB and VBA Program Settings\" + AssemblyTitle.Title;
             _strAppPath = Application.StartupPath;
             string strAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             _strDeskTopPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);

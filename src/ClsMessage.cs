@@ -634,15 +634,15 @@ namespace ETCPRO6
 
         /// <summary>
         /// Disables the active form while the box is shown and then restores its earlier Enabled
-        /// state, so the user cannot act on it underneath. It fails if no form of this application
-        /// is active, because ActiveForm is then null.
+        /// state, so the user cannot act on it underneath. When no form of this application is
+        /// active (ActiveForm is null), the box is shown without it.
         /// </summary>
         public static DialogResult DispMessageResult(IPopUpMsgBox ImsgBox, StMsgBoxItem boxItem)
         {
             //表示画面を強制非活性
             Form frmGetActivce = Form.ActiveForm;
-            bool bolEnable = frmGetActivce.Enabled;
-            frmGetActivce.Invoke((Delegate)new Action(() =>
+            bool bolEnable = frmGetActivce?.Enabled ?? false;
+            frmGetActivce?.Invoke((Delegate)new Action(() =>
             {
                 frmGetActivce.Enabled = false;
             }));
@@ -659,7 +659,7 @@ namespace ETCPRO6
             //変更可能領域 END
 
             //表示画面を活性に戻す
-            frmGetActivce.Invoke((Delegate)new Action(() =>
+            frmGetActivce?.Invoke((Delegate)new Action(() =>
             {
                 frmGetActivce.Enabled = bolEnable;
             }));

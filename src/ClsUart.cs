@@ -185,13 +185,13 @@ namespace ETCPRO6
                         // (COM7)" gives "COM7" and key 7.
                         int index = val.LastIndexOf("(COM");
                         string PortName = val.Substring(index + 1).Replace(")", "");
-                        // If the text after COM is not a plain number, Parse throws here, outside
-                        // the try below, and the whole scan fails.
-                        int idx = Int32.Parse(PortName.Replace("COM", ""));
-                        val = PortName;
 
                         try
                         {
+                            // If the text after COM is not a plain number, Parse throws and the
+                            // entry is skipped.
+                            int idx = Int32.Parse(PortName.Replace("COM", ""));
+                            val = PortName;
                             sp.PortName = PortName;
                             sp.Open();
                             if ( sp.IsOpen)

@@ -145,7 +145,10 @@ namespace ETCPRO6
                 backBrush = e.BackColor;
                 Color _ = e.ForeColor;
             }
-            e.Graphics.FillRectangle(new SolidBrush(backBrush), e.Bounds);
+            using (Brush fillBrush = new SolidBrush(backBrush))
+            {
+                e.Graphics.FillRectangle(fillBrush, e.Bounds);
+            }
             if (str != "")
             {
                 // This centers the text vertically. For example, bounds 20 px high and text 15 px
@@ -179,7 +182,10 @@ namespace ETCPRO6
                 backBrush = e.BackColor;
                 Color _ = e.ForeColor;
             }
-            e.Graphics.FillRectangle(new SolidBrush(backBrush), e.Bounds);
+            using (Brush fillBrush = new SolidBrush(backBrush))
+            {
+                e.Graphics.FillRectangle(fillBrush, e.Bounds);
+            }
             var str = e.Index > -1 ? cb.Items[e.Index].ToString() : "";
             if (str != "")
             {

@@ -421,6 +421,7 @@ namespace ETCPRO6
 
                     Pen lnPen = new Pen(Color.Black, 2);
                     gr.DrawLine(lnPen, (float)0, lngLineY, (float)grwidth, lngLineY);
+                    lnPen.Dispose();
                     ypsi = lngYpsi;
                 }
                 #endregion ラベル部
@@ -797,8 +798,7 @@ namespace ETCPRO6
             //CSV保存先をINIファイルへ保存-----
             ClsIniFileData._strCsvFilePath = System.IO.Path.GetDirectoryName(strFilePath);
             // The chosen folder is saved to the INI file only if the INI already exists. If it is
-            // missing, the export is abandoned with a message, and the method returns without
-            // clearing OperatingCondition.
+            // missing, the export is abandoned with a message, and OperatingCondition is cleared.
             if (System.IO.File.Exists(ClsIniFileData._strIniAppFileName) == false)
             {
                 this.Cursor = Cursors.Default;
@@ -808,6 +808,7 @@ namespace ETCPRO6
                 enMessageType = ClsMessage.EN_MessageType.IniFile;
                 MsgItem = ClsMessage.GetMsgItem(enMessageType, ClsIniFileData._strIniAppFileName);
                 DispMessage(MsgItem);
+                ClsStatusInfo.OperatingCondition = 0;
                 return;
             }
             else
@@ -840,21 +841,17 @@ namespace ETCPRO6
                     strFilePath = System.IO.Path.GetDirectoryName(strFilePath) + "\\" + System.IO.Path.GetFileNameWithoutExtension(strFilePath) + "_詳細情報.csv";
 
                     //上書きチェック------
-                    do
+                    blnOverwrite = false;
+                    dlgResType = System.Windows.Forms.DialogResult.Yes;
+                    if (System.IO.File.Exists(strFilePath))
                     {
-                        blnOverwrite = false;
-                        dlgResType = System.Windows.Forms.DialogResult.Yes;
-                        if (System.IO.File.Exists(strFilePath))
-                        {
-                            enMessageType = ClsMessage.EN_MessageType.DetailedInformationCsvOutput1;
-                            MsgItem = ClsMessage.GetMsgItem(enMessageType, strFilePath);
-                            dlgResType = DispMessageResult(MsgItem);
-                            blnOverwrite = dlgResType == System.Windows.Forms.DialogResult.No ? true : false;
-                        }
-                    } while (dlgResType == System.Windows.Forms.DialogResult.Cancel);
+                        enMessageType = ClsMessage.EN_MessageType.DetailedInformationCsvOutput1;
+                        MsgItem = ClsMessage.GetMsgItem(enMessageType, strFilePath);
+                        dlgResType = DispMessageResult(MsgItem);
+                        blnOverwrite = dlgResType == System.Windows.Forms.DialogResult.No ? true : false;
+                    }
 
-                    // This test always passes, because the loop above cannot exit while the answer
-                    // is Cancel.
+                    // Cancel at the overwrite prompt leaves the detail file as it is.
                     if (dlgResType != System.Windows.Forms.DialogResult.Cancel)
                     {
                         ClsGlobal.clsMainDB.DataTableDataCsvFileWrite2(tenTableName, strFilePath, blnOverwrite, strCardGrop, strCardNumber, true);

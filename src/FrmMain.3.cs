@@ -886,7 +886,7 @@ namespace ETCPRO6
                     btnDateStart.Enabled = blnFlag[3];
                     dtpDateStart.Enabled = blnFlag[3];
                     dtpTimeEnd.Enabled = blnFlag[3];
-                    btnDateEnd.Enabled = blnFlag[1];
+                    btnDateEnd.Enabled = blnFlag[3];
                     dtpDateEnd.Enabled = blnFlag[3];
                     dtpTimeStart.Enabled = blnFlag[3];
 

@@ -143,12 +143,11 @@ namespace ETCPRO6
 
             // Enq送信
             ClsGlobal.clsCmdComPort.CmdSendRead(ComCommand.EN_CmdSendType.Cmd_ENQ, 400);
-            // ポートを閉じる
-            ClsGlobal.clsCmdComPort.Close();
-            // The port is already closed here. The check reads the status and reply type kept from
-            // the ENQ exchange.
+            // The check reads the status and reply type kept from the ENQ exchange. The port stays
+            // open until the reply has been handled, so an AC can still be answered with ET.
             if (ClsGlobal.clsCmdComPort._revStatus != ClsCmdComPort.EN_RevStatus.OK)
             {
+                ClsGlobal.clsCmdComPort.Close();
                 return false;
             }
 
@@ -170,6 +169,8 @@ namespace ETCPRO6
                     break;
             }
 
+            // ポートを閉じる
+            ClsGlobal.clsCmdComPort.Close();
             return retFlag;
         }
 

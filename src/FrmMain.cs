@@ -190,11 +190,21 @@ namespace ETCPRO6
                         .Cast<DataRow>()
                         .Where(r => selectKeys.Any(key => key.Equals(r["主キー"])))
                         ?.ToArray();
-            // dtData is null when no temp row matched. The column removals just below assume at
-            // least one row matched.
+            // dtData is null when no temp row matched. Nothing is registered then, and the screen
+            // goes back to the state it had after the card read.
             DataTable dtData = drs.Count() > 0 ? drs.CopyToDataTable() : null;
             dttmp.Clear();
             dttmp.Dispose();
+            if (dtData == null)
+            {
+                this.Cursor = Cursors.Default;
+                this.dataGridView1.Cursor = Cursors.Default;
+                this.btnExit.Cursor = Cursors.Default;
+                ButtonEnableSetting(EN_DispEnableType.CardRead, 2);
+                PollingStartEnd(true);
+                ClsStatusInfo.OperatingCondition = 0;
+                return;
+            }
 
             // The 選択 and 自動番号 columns exist only for the temp table and the grid. They are dropped
             // before the rows are handed to SetDataTableDataAdd for the stored table.
@@ -449,6 +459,7 @@ namespace ETCPRO6
             FrmDeleteSelect frmTmp = new FrmDeleteSelect();
             if (frmTmp.ShowDialog() != DialogResult.OK)
             {
+                frmTmp.Dispose();
                 return;
             }
 

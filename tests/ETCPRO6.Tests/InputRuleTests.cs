@@ -289,6 +289,14 @@ namespace ETCPRO6.Tests
             }
         }
 
+        [Fact]
+        public void MessageResultWithNoActiveFormStillAnswers()
+        {
+            // ほかのプログラムが前面にあるとき（ActiveForm が null）も、メッセージの答えが返る
+            Assert.Null(Form.ActiveForm);
+            Assert.Equal(DialogResult.Cancel, ClsMessage.DispMessageResult(null, ClsMessage.GetMsgItem(ClsMessage.EN_MessageType.CsvOutput4)));
+        }
+
         /// <summary>標準印刷・デスクトップ印刷・CSV出力の間は操作を止め、終われば表示中の利用履歴に合わせて戻す</summary>
         [Theory]
         [InlineData(FrmMain.EN_DispEnableType.StandardPrinting)]

@@ -127,6 +127,14 @@ namespace ETCPRO6.Tests
             return ClsMessage.GetMsgItem(enType).strMessage;
         }
 
+        /// <summary>保存ダイアログ：ファイル名を入れて保存</summary>
+        private static void SaveAs(Form box, string strFile)
+        {
+            FileDialog dlg = (FileDialog)box.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg)).Text = strFile;
+            ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg)).PerformClick();
+        }
+
         /// <summary>データ表示（初期選択のまま：すべてのグループ・全カード・全日時）</summary>
         private static void ShowAll(FrmMain frm)
         {
@@ -205,6 +213,13 @@ namespace ETCPRO6.Tests
             // 登録したグループ・カードが選択リストで選ばれる
             Assert.Equal("営業部", Get<ComboBox>(frm, "cboGroupSelect").Text);
             Assert.Equal(CardA, Get<ComboBox>(frm, "cboCardSelect").Text);
+
+            // 選択行に合う一時テーブルの行がなければ何も登録せずに戻る
+            ShowCard(frm, Rec("2026/12/11", "08:00:00", 900));
+            ClsGlobal.clsMainDB.DataTableDataDelete(ClsOleDataBase.EN_TableName.TBL_ETC_TEMP, "");
+            Assert.Single(Run(Click(frm, "btnDBEntry")));
+            Assert.Single(ReadAll(ClsOleDataBase.EN_TableName.TBL_ETC_DATA).Rows);
+            Assert.Equal(0, ClsStatusInfo.OperatingCondition);
         }
 
         [Fact]
@@ -266,13 +281,7 @@ namespace ETCPRO6.Tests
             File.Delete(strFile);
             ShowAll(frm);
 
-            List<string> lstMsg = Run(Click(frm, "mnuCSVOutput"), DialogResult.OK, box =>
-            {
-                // 保存ダイアログ：ファイル名を入れて保存
-                FileDialog dlg = (FileDialog)box.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg)).Text = strFile;
-                ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg)).PerformClick();
-            });
+            List<string> lstMsg = Run(Click(frm, "mnuCSVOutput"), DialogResult.OK, box => SaveAs(box, strFile));
 
             Assert.Equal(new[] { Msg(ClsMessage.EN_MessageType.CsvOutput4) }, lstMsg);
             string strCsv = File.ReadAllText(strFile, Encoding.GetEncoding(932));
@@ -282,6 +291,51 @@ namespace ETCPRO6.Tests
             Assert.Equal(Path.GetDirectoryName(strFile), ClsIniFileData._strCsvFilePath);
             Assert.Equal(0, ClsStatusInfo.OperatingCondition);
             File.Delete(strFile);
+
+            // INI ファイルが無ければその旨を出してやめ、次の操作を妨げない
+            File.Delete(ClsIniFileData._strIniAppFileName.Replace('\\', '/'));
+            lstMsg = Run(Click(frm, "mnuCSVOutput"), DialogResult.OK, box => SaveAs(box, strFile));
+            Assert.Equal(new[] { ClsMessage.GetMsgItem(ClsMessage.EN_MessageType.IniFile, ClsIniFileData._strIniAppFileName).strMessage }, lstMsg);
+            Assert.False(File.Exists(strFile));
+            Assert.Equal(0, ClsStatusInfo.OperatingCondition);
+        }
+
+        [Fact]
+        public void CsvOutput_Bouei_CancelAtTheDetailFilePromptKeepsThatFile()
+        {
+            TestEnv.Init(FrmMain.EN_SoftType.Bouei);
+            AddData(Rec("2026/12/10", "18:42:10", 1320, "123456", "営業部"));
+            FrmMain frm = _frm = new FrmMain(FrmMain.EN_SoftType.Bouei);
+            IntPtr _ = frm.Handle;
+            string strFile = Path.Combine(TestEnv.DbFolder, "bouei-test.csv");
+            const string strDetailName = "bouei-test_詳細情報.csv";
+            string strDetail = Path.Combine(TestEnv.DbFolder, strDetailName);
+            File.Delete(strFile);
+            File.WriteAllText(strDetail, "old");
+            ShowAll(frm);
+            Get<CheckBox>(frm, "chkCsvOut").Checked = true;
+
+            // 詳細情報ファイルの上書き確認にキャンセル（もう一度聞かれたら「はい」で抜ける）
+            List<string> lstMsg = new List<string>();
+            TestEnv.WhileModal(box =>
+            {
+                string strText = TestEnv.MessageText(box);
+                if (strText == null)
+                {
+                    SaveAs(box, strFile);
+                    return;
+                }
+                lstMsg.Add(strText);
+                bool bolFirstAsk = strText.Contains(strDetailName) && lstMsg.Count(s => s.Contains(strDetailName)) == 1;
+                box.DialogResult = bolFirstAsk ? DialogResult.Cancel : DialogResult.Yes;
+            }, Click(frm, "mnuCSVOutput"));
+
+            Assert.Single(lstMsg.Where(s => s.Contains(strDetailName)));
+            Assert.Equal("old", File.ReadAllText(strDetail));
+            Assert.Contains("営業部", File.ReadAllText(strFile, Encoding.GetEncoding(932)));
+            Assert.Equal(0, ClsStatusInfo.OperatingCondition);
+            File.Delete(strFile);
+            File.Delete(strDetail);
         }
 
         [Fact]
@@ -376,6 +430,9 @@ namespace ETCPRO6.Tests
             using (UnitStandIn unit = UnitStandIn.Start(ClsIniFileData._intComPort, strHistory, "--status=I"))
             {
                 frm = _frm = NewForm();
+                // 起動直後のユニットは AC を返し、ポートチェックは ET を送って CS を受け取る
+                Assert.True((bool)Call(frm, "ComPortCheck"));
+                Assert.Equal(ComCommand.EN_CmdReadType.Cmd_CS, ClsGlobal.clsCmdComPort._comRead.CmdType);
                 Assert.Empty(Run(() => Call(frm, "FrmMain_Load", frm, EventArgs.Empty)));
                 ToolStripStatusLabel lbl = Get<ToolStripStatusLabel>(frm, "lblStatus");
                 DateTime dtLimit = DateTime.Now.AddSeconds(10);

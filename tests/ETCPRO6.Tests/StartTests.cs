@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 namespace ETCPRO6.Tests
@@ -72,7 +73,13 @@ namespace ETCPRO6.Tests
         [Fact]
         public void IniFile_Read_KeepsChangedKeys_AndFallsBackOnBadValues()
         {
+            // INI のパスは現在のユーザーのレジストリ Software\VB and VBA Program Settings\ETCPRO6\vUP に記録される
+            Registry.CurrentUser.DeleteSubKeyTree(@"Software\VB and VBA Program Settings\ETCPRO6", false);
             TestEnv.Init();
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\VB and VBA Program Settings\ETCPRO6\vUP"))
+            {
+                Assert.Equal(ClsIniFileData._strIniAppFileName, key?.GetValue("string"));
+            }
             string strIni = ClsIniFileData._strIniAppFileName.Replace('\\', '/');
 
             File.WriteAllText(strIni, "[ETCPRO]\r\nAppPath=/old\r\nCSVPath=/data/csv\r\nViewSort=OLD\r\n[RS232C]\r\nComPort=3\r\n");
