@@ -34,13 +34,13 @@ namespace ETCPRO6
         /// <summary>
         /// クラスコピー
         /// </summary>
-        /// <param name="dst">コピーするクラス</param>
-        public void Copy(ClsCardNumberInpInfo dst)
+        /// <param name="src">コピーするクラス</param>
+        public void Copy(ClsCardNumberInpInfo src)
         {
-            // Copies from dst into this instance. _MaxMojiLength is not copied.
-            _enmSelType = dst._enmSelType;
-            _strCardNumberInput = dst._strCardNumberInput;
-            _strCardNumberSelect = dst._strCardNumberSelect;
+            // Copies from src into this instance. _MaxMojiLength is not copied.
+            _enmSelType = src._enmSelType;
+            _strCardNumberInput = src._strCardNumberInput;
+            _strCardNumberSelect = src._strCardNumberSelect;
         }
 
         /// <summary>

@@ -38,13 +38,13 @@ namespace ETCPRO6
         /// <summary>
         /// クラスコピー
         /// </summary>
-        /// <param name="dst">コピーするクラス</param>
-        public void Copy(ClsCondSelectInpInfo dst)
+        /// <param name="src">コピーするクラス</param>
+        public void Copy(ClsCondSelectInpInfo src)
         {
-            // Copies from dst into this instance.
-            _enmSelType = dst._enmSelType;
-            _dateTimeFrom = dst._dateTimeFrom;
-            _dateTimeTo = dst._dateTimeTo;
+            // Copies from src into this instance.
+            _enmSelType = src._enmSelType;
+            _dateTimeFrom = src._dateTimeFrom;
+            _dateTimeTo = src._dateTimeTo;
         }
 
         /// <summary>

@@ -34,14 +34,12 @@ namespace ETCPRO6
         /// <summary>
         /// クラスコピー
         /// </summary>
-        /// <param name="dst">コピーするクラス</param>
-        public void Copy(ClsGropNameInpInfo dst)
+        /// <param name="src">コピーするクラス</param>
+        public void Copy(ClsGropNameInpInfo src)
         {
-            // The parameter is the source, not the destination: values are copied from dst into
-            // this instance.
-            _enmSelType = dst._enmSelType;
-            _strGropNameInput = dst._strGropNameInput;
-            _strGropNameSelect = dst._strGropNameSelect;
+            _enmSelType = src._enmSelType;
+            _strGropNameInput = src._strGropNameInput;
+            _strGropNameSelect = src._strGropNameSelect;
         }
 
         /// <summary>

@@ -128,18 +128,18 @@ namespace ETCPRO6
                                   , ref string strCarName)
         {
             bool bolRes = false;
-            string strCarNumber;
+            string strCarNameColumn;
 
             // 車
             if ((intCAR_CODE >= 1 && intCAR_CODE <= 6) || (intCAR_CODE == 255)) 
             {
-                strCarNumber = "CAR_NAME" + intCAR_CODE.ToString("0");
+                strCarNameColumn = "CAR_NAME" + intCAR_CODE.ToString("0");
             }
             else
             {
                 // Any other class code skips the column read, which leaves the caller's ""
                 // fallback in place.
-                strCarNumber = "";
+                strCarNameColumn = "";
                 strCarName = "";
             }
 
@@ -172,9 +172,9 @@ namespace ETCPRO6
                             if (dataReader.Read())
                             {
                                 strJIDName = dataReader["JID_NAME"].ToString();
-                                if (strCarNumber != "")
+                                if (strCarNameColumn != "")
                                 {
-                                    strCarName = dataReader[strCarNumber]?.ToString() ?? "";
+                                    strCarName = dataReader[strCarNameColumn]?.ToString() ?? "";
                                 }
                                 bolRes = true;
                             }
@@ -194,9 +194,9 @@ namespace ETCPRO6
                                 if (dataReader.Read())
                                 {
                                     strJIDName = dataReader["JID_NAME"].ToString();
-                                    if (strCarNumber != "")
+                                    if (strCarNameColumn != "")
                                     {
-                                        strCarName = dataReader[strCarNumber]?.ToString() ?? "";
+                                        strCarName = dataReader[strCarNameColumn]?.ToString() ?? "";
                                     }
                                     bolRes = true;
                                 }
@@ -222,9 +222,9 @@ namespace ETCPRO6
                                          && (intJID_CODE <= intJidCodeTo))
                                     {
                                         strJIDName = dataReader["JID_NAME"].ToString();
-                                        if (strCarNumber != "")
+                                        if (strCarNameColumn != "")
                                         {
-                                            strCarName = dataReader[strCarNumber]?.ToString() ?? "";
+                                            strCarName = dataReader[strCarNameColumn]?.ToString() ?? "";
                                         }
                                     }
                                 }

@@ -25,15 +25,15 @@ namespace ETCPRO6
         {
             // The fill methods are instance methods but write static fields. This instance exists
             // only to call them.
-            ComCmdDataMsg weCDM = new ComCmdDataMsg();
+            ComCmdDataMsg clsCmdDataMsg = new ComCmdDataMsg();
 
-            weCDM.DataInit_CardStatus();
-            weCDM.DataInit_CardStatus2();
-            weCDM.DataInit_CardType();
-            weCDM.DataInit_ErrCode1();
-            weCDM.DataInit_ErrCode2();
-            weCDM.DataInit_NotificationInfo();
-            weCDM.DataInit_ReadResult();
+            clsCmdDataMsg.DataInit_CardStatus();
+            clsCmdDataMsg.DataInit_CardStatus2();
+            clsCmdDataMsg.DataInit_CardType();
+            clsCmdDataMsg.DataInit_ErrCode1();
+            clsCmdDataMsg.DataInit_ErrCode2();
+            clsCmdDataMsg.DataInit_NotificationInfo();
+            clsCmdDataMsg.DataInit_ReadResult();
 
         }
         #endregion

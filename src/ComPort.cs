@@ -579,7 +579,7 @@ namespace ETCPRO6
             EN_RevStatus en_revStatus;
 
             int intRevCnt = 0;
-            string sbMessage = "";
+            string strMessage = "";
 
             _bytRevData = null;
             _intRevLength = 0;
@@ -600,27 +600,27 @@ namespace ETCPRO6
 
             if (intRevCnt == -10)
             {
-                sbMessage = " CmdRead RecvAsync NoOpen !!";
+                strMessage = " CmdRead RecvAsync NoOpen !!";
                 en_revStatus = EN_RevStatus.NoOpen;
             }
             else if (intRevCnt == 0)
             {
-                sbMessage = " CmdRead RecvAsync TimeOut !!";
+                strMessage = " CmdRead RecvAsync TimeOut !!";
                 en_revStatus = EN_RevStatus.TimeOut;
             }
             else if (intRevCnt == -1)
             {
-                sbMessage = " CmdRead CmdRead RecvAsync Cancel !!";
+                strMessage = " CmdRead CmdRead RecvAsync Cancel !!";
                 en_revStatus = EN_RevStatus.Cancel;
             }
             else if (intRevCnt == -2)
             {
-                sbMessage = " CmdRead RecvAsync Error !!";
+                strMessage = " CmdRead RecvAsync Error !!";
                 en_revStatus = EN_RevStatus.Error;
             }
             else
             {
-                sbMessage = " CmdRead RecvAsync OK !!";
+                strMessage = " CmdRead RecvAsync OK !!";
                 _intRevLength = intRevCnt;
                 _bytRevData = new byte[intRevCnt];
                 Array.Copy(_bytBuff, _bytRevData, intRevCnt);
@@ -629,7 +629,7 @@ namespace ETCPRO6
 
             if (en_revStatus != EN_RevStatus.OK)
             {
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = en_revStatus;
                 return;
             }
@@ -683,7 +683,7 @@ namespace ETCPRO6
 
                 // The result of sending the ACK is not checked and does not change _revStatus.
                 intRevCnt = _comPort.Send(bs, 0, bs.Length, 100);
-                sbMessage = " CmdRead SendAsync ACK Send OK !!";
+                strMessage = " CmdRead SendAsync ACK Send OK !!";
 
                 if (bolAckSndWait)
                 {
@@ -693,14 +693,14 @@ namespace ETCPRO6
 
             if (bolCheck)
             {
-                sbMessage = " CmdRead RecvAsync Data OK !!";
-                _strRevMessage = sbMessage;
+                strMessage = " CmdRead RecvAsync Data OK !!";
+                _strRevMessage = strMessage;
                 _revStatus = EN_RevStatus.OK;
             }
             else
             {
-                sbMessage = " CmdRead RecvAsync Data Error !!";
-                _strRevMessage = sbMessage;
+                strMessage = " CmdRead RecvAsync Data Error !!";
+                _strRevMessage = strMessage;
                 _revStatus = EN_RevStatus.RevDataInvalid;
             }
         }
@@ -732,7 +732,7 @@ namespace ETCPRO6
             //送信
             EN_RevStatus en_revStatus;
             int intRevCnt;
-            string sbMessage = "";
+            string strMessage = "";
 
             // The Send overload used here never returns 0 or -1, so on sending only NoOpen and
             // Error can happen.
@@ -740,22 +740,22 @@ namespace ETCPRO6
 
             if (intRevCnt == -10)
             {
-                sbMessage = " CmdSendRead SendAsync NoOpen !!";
+                strMessage = " CmdSendRead SendAsync NoOpen !!";
                 en_revStatus = EN_RevStatus.NoOpen;
             }
             else if (intRevCnt == 0)
             {
-                sbMessage = " CmdSendRead SendAsync TimeOut !!";
+                strMessage = " CmdSendRead SendAsync TimeOut !!";
                 en_revStatus = EN_RevStatus.TimeOut;
             }
             else if (intRevCnt == -1)
             {
-                sbMessage = " CmdSendRead SendAsync Cancel !!";
+                strMessage = " CmdSendRead SendAsync Cancel !!";
                 en_revStatus = EN_RevStatus.Cancel;
             }
             else if (intRevCnt == -2)
             {
-                sbMessage = " CmdSendRead SendAsync Error !!";
+                strMessage = " CmdSendRead SendAsync Error !!";
                 en_revStatus = EN_RevStatus.Error;
             }
             else
@@ -765,7 +765,7 @@ namespace ETCPRO6
 
             if (en_revStatus != EN_RevStatus.OK)
             {
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = en_revStatus;
                 return;
             }
@@ -785,27 +785,27 @@ namespace ETCPRO6
 
             if (intRevCnt == -10)
             {
-                sbMessage = " CmdSendRead RecvAsync NoOpen !!";
+                strMessage = " CmdSendRead RecvAsync NoOpen !!";
                 en_revStatus = EN_RevStatus.NoOpen;
             }
             else if (intRevCnt == 0)
             {
-                sbMessage = " CmdSendRead RecvAsync TimeOut !!";
+                strMessage = " CmdSendRead RecvAsync TimeOut !!";
                 en_revStatus = EN_RevStatus.TimeOut;
             }
             else if (intRevCnt == -1)
             {
-                sbMessage = " CmdSendRead RecvAsync Cancel !!";
+                strMessage = " CmdSendRead RecvAsync Cancel !!";
                 en_revStatus = EN_RevStatus.Cancel;
             }
             else if (intRevCnt == -2)
             {
-                sbMessage = " CmdSendRead RecvAsync Error !!";
+                strMessage = " CmdSendRead RecvAsync Error !!";
                 en_revStatus = EN_RevStatus.Error;
             }
             else
             {
-                sbMessage = " CmdSendRead RecvAsync OK !!";
+                strMessage = " CmdSendRead RecvAsync OK !!";
                 _intRevLength = intRevCnt;
                 _bytRevData = new byte[intRevCnt];
                 Array.Copy(_bytBuff, _bytRevData, intRevCnt);
@@ -814,7 +814,7 @@ namespace ETCPRO6
 
             if (en_revStatus != EN_RevStatus.OK)
             {
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = en_revStatus;
                 return;
             }
@@ -877,28 +877,28 @@ namespace ETCPRO6
             //送信
             EN_RevStatus en_revStatus;
             int intRevCnt;
-            string sbMessage = "";
+            string strMessage = "";
 
             intRevCnt = _comPort.Send(bytSendData, 0, bytSendData.Length, 100);
 
             if (intRevCnt == -10)
             {
-                sbMessage = " CmdSendRead SendAsync NoOpen !!";
+                strMessage = " CmdSendRead SendAsync NoOpen !!";
                 en_revStatus = EN_RevStatus.NoOpen;
             }
             else if (intRevCnt == 0)
             {
-                sbMessage = " CmdSendRead SendAsync TimeOut !!";
+                strMessage = " CmdSendRead SendAsync TimeOut !!";
                 en_revStatus = EN_RevStatus.TimeOut;
             }
             else if (intRevCnt == -1)
             {
-                sbMessage = " CmdSendRead SendAsync Cancel !!";
+                strMessage = " CmdSendRead SendAsync Cancel !!";
                 en_revStatus = EN_RevStatus.Cancel;
             }
             else if (intRevCnt == -2)
             {
-                sbMessage = " CmdSendRead SendAsync Error !!";
+                strMessage = " CmdSendRead SendAsync Error !!";
                 en_revStatus = EN_RevStatus.Error;
             }
             else
@@ -908,7 +908,7 @@ namespace ETCPRO6
 
             if (en_revStatus != EN_RevStatus.OK)
             {
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = en_revStatus;
                 return;
             }
@@ -927,27 +927,27 @@ namespace ETCPRO6
 
             if (intRevCnt == -10)
             {
-                sbMessage = " CmdSendRead RecvAsync NoOpen !!";
+                strMessage = " CmdSendRead RecvAsync NoOpen !!";
                 en_revStatus = EN_RevStatus.NoOpen;
             }
             else if (intRevCnt == 0)
             {
-                sbMessage = " CmdSendRead RecvAsync TimeOut !!";
+                strMessage = " CmdSendRead RecvAsync TimeOut !!";
                 en_revStatus = EN_RevStatus.TimeOut;
             }
             else if (intRevCnt == -1)
             {
-                sbMessage = " CmdSendRead RecvAsync Cancel !!";
+                strMessage = " CmdSendRead RecvAsync Cancel !!";
                 en_revStatus = EN_RevStatus.Cancel;
             }
             else if (intRevCnt == -2)
             {
-                sbMessage = " CmdSendRead RecvAsync Error !!";
+                strMessage = " CmdSendRead RecvAsync Error !!";
                 en_revStatus = EN_RevStatus.Error;
             }
             else
             {
-                sbMessage = " CmdSendRead RecvAsync OK !!";
+                strMessage = " CmdSendRead RecvAsync OK !!";
                 _intRevLength = intRevCnt;
                 _bytRevData = new byte[intRevCnt];
                 Array.Copy(_bytBuff, _bytRevData, intRevCnt);
@@ -956,7 +956,7 @@ namespace ETCPRO6
 
             if (en_revStatus != EN_RevStatus.OK)
             {
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = en_revStatus;
                 return;
             }
@@ -1001,7 +1001,7 @@ namespace ETCPRO6
                 _comSend.GetSendCommand(ComCommand.EN_FirstByte.ACK, out bs);
 
                 intRevCnt = _comPort.Send(bs, 0, bs.Length, 100);
-                sbMessage = " CmdSendRead SendAsync ACK Send OK !!";
+                strMessage = " CmdSendRead SendAsync ACK Send OK !!";
 
                 if (bolAckSndWait)
                 {
@@ -1011,14 +1011,14 @@ namespace ETCPRO6
 
             if (bolCheck)
             {
-                sbMessage = " CmdSendRead RecvAsync Data OK !!";
-                _strRevMessage = sbMessage;
+                strMessage = " CmdSendRead RecvAsync Data OK !!";
+                _strRevMessage = strMessage;
                 _revStatus = EN_RevStatus.OK;
             }
             else
             {
-                sbMessage = " CmdSendRead RecvAsync Data Error !!";
-                _strRevMessage = sbMessage;
+                strMessage = " CmdSendRead RecvAsync Data Error !!";
+                _strRevMessage = strMessage;
                 _revStatus = EN_RevStatus.RevDataInvalid;
             }
         }
@@ -1055,28 +1055,28 @@ namespace ETCPRO6
             //送信
             EN_RevStatus en_revStatus;
             int intRevCnt;
-            string sbMessage = "";
+            string strMessage = "";
 
             intRevCnt = _comPort.Send(bytSendData, 0, bytSendData.Length, 100);
 
             if (intRevCnt == -10)
             {
-                sbMessage = " CmdSendRead2 SendAsync NoOpen !!";
+                strMessage = " CmdSendRead2 SendAsync NoOpen !!";
                 en_revStatus = EN_RevStatus.NoOpen;
             }
             else if (intRevCnt == 0)
             {
-                sbMessage = " CmdSendRead2 SendAsync TimeOut !!";
+                strMessage = " CmdSendRead2 SendAsync TimeOut !!";
                 en_revStatus = EN_RevStatus.TimeOut;
             }
             else if (intRevCnt == -1)
             {
-                sbMessage = " CmdSendRead2 SendAsync Cancel !!";
+                strMessage = " CmdSendRead2 SendAsync Cancel !!";
                 en_revStatus = EN_RevStatus.Cancel;
             }
             else if (intRevCnt == -2)
             {
-                sbMessage = " CmdSendRead2 SendAsync Error !!";
+                strMessage = " CmdSendRead2 SendAsync Error !!";
                 en_revStatus = EN_RevStatus.Error;
             }
             else
@@ -1086,7 +1086,7 @@ namespace ETCPRO6
 
             if (en_revStatus != EN_RevStatus.OK)
             {
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = en_revStatus;
                 return;
             }
@@ -1105,27 +1105,27 @@ namespace ETCPRO6
 
             if (intRevCnt == -10)
             {
-                sbMessage = " CmdSendRead2 RecvAsync NoOpen !! (ACK)";
+                strMessage = " CmdSendRead2 RecvAsync NoOpen !! (ACK)";
                 en_revStatus = EN_RevStatus.NoOpen;
             }
             else if (intRevCnt == 0)
             {
-                sbMessage = " CmdSendRead2 RecvAsync TimeOut !! (ACK)";
+                strMessage = " CmdSendRead2 RecvAsync TimeOut !! (ACK)";
                 en_revStatus = EN_RevStatus.TimeOut;
             }
             else if (intRevCnt == -1)
             {
-                sbMessage = " CmdSendRead2 RecvAsync Cancel !! (ACK)";
+                strMessage = " CmdSendRead2 RecvAsync Cancel !! (ACK)";
                 en_revStatus = EN_RevStatus.Cancel;
             }
             else if (intRevCnt == -2)
             {
-                sbMessage = " CmdSendRead2 RecvAsync Error !! (ACK)";
+                strMessage = " CmdSendRead2 RecvAsync Error !! (ACK)";
                 en_revStatus = EN_RevStatus.Error;
             }
             else
             {
-                sbMessage = " CmdSendRead2 RecvAsync OK !! (ACK)";
+                strMessage = " CmdSendRead2 RecvAsync OK !! (ACK)";
                 _intRevLength = intRevCnt;
                 _bytRevData = new byte[intRevCnt];
                 Array.Copy(_bytBuff, _bytRevData, intRevCnt);
@@ -1134,7 +1134,7 @@ namespace ETCPRO6
 
             if (en_revStatus != EN_RevStatus.OK)
             {
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = en_revStatus;
                 return;
             }
@@ -1170,7 +1170,7 @@ namespace ETCPRO6
                         _comSend.GetSendCommand(ComCommand.EN_FirstByte.ACK, out bs);
 
                         intRevCnt = _comPort.Send(bs, 0, bs.Length, 100);
-                        sbMessage = " CmdSendRead2 SendAsync ACK Send OK !! (ACK)";
+                        strMessage = " CmdSendRead2 SendAsync ACK Send OK !! (ACK)";
 
                         if (bolAckSndWait)
                         {
@@ -1182,9 +1182,9 @@ namespace ETCPRO6
 
             if (bolCheck == false)
             {
-                sbMessage = " CmdSendRead2 RecvAsync ACK Error !!";
+                strMessage = " CmdSendRead2 RecvAsync ACK Error !!";
 
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = EN_RevStatus.RevDataInvalid;
                 return;
             }
@@ -1202,27 +1202,27 @@ namespace ETCPRO6
 
             if (intRevCnt == -10)
             {
-                sbMessage = " CmdSendRead2 RecvAsync NoOpen !!";
+                strMessage = " CmdSendRead2 RecvAsync NoOpen !!";
                 en_revStatus = EN_RevStatus.NoOpen;
             }
             else if (intRevCnt == 0)
             {
-                sbMessage = " CmdSendRead2 RecvAsync TimeOut !!";
+                strMessage = " CmdSendRead2 RecvAsync TimeOut !!";
                 en_revStatus = EN_RevStatus.TimeOut;
             }
             else if (intRevCnt == -1)
             {
-                sbMessage = " CmdSendRead2 RecvAsync Cancel !!";
+                strMessage = " CmdSendRead2 RecvAsync Cancel !!";
                 en_revStatus = EN_RevStatus.Cancel;
             }
             else if (intRevCnt == -2)
             {
-                sbMessage = " CmdSendRead2 CmdSendRead2 RecvAsync Error !!";
+                strMessage = " CmdSendRead2 CmdSendRead2 RecvAsync Error !!";
                 en_revStatus = EN_RevStatus.Error;
             }
             else
             {
-                sbMessage = " CmdSendRead2 RecvAsync OK !!";
+                strMessage = " CmdSendRead2 RecvAsync OK !!";
                 _intRevLength = intRevCnt;
                 _bytRevData = new byte[intRevCnt];
                 Array.Copy(_bytBuff, _bytRevData, intRevCnt);
@@ -1231,7 +1231,7 @@ namespace ETCPRO6
 
             if (en_revStatus != EN_RevStatus.OK)
             {
-                _strRevMessage = sbMessage;
+                _strRevMessage = strMessage;
                 _revStatus = en_revStatus;
                 return;
             }
@@ -1274,7 +1274,7 @@ namespace ETCPRO6
                 _comSend.GetSendCommand(ComCommand.EN_FirstByte.ACK, out bs);
 
                 intRevCnt = _comPort.Send(bs, 0, bs.Length, 100);
-                sbMessage = " CmdSendRead2 SendAsync ACK Send OK !!";
+                strMessage = " CmdSendRead2 SendAsync ACK Send OK !!";
 
                 if (bolAckSndWait)
                 {
@@ -1284,14 +1284,14 @@ namespace ETCPRO6
 
             if (bolCheck)
             {
-                sbMessage = " CmdSendRead2 RecvAsync Data OK !!";
-                _strRevMessage = sbMessage;
+                strMessage = " CmdSendRead2 RecvAsync Data OK !!";
+                _strRevMessage = strMessage;
                 _revStatus = EN_RevStatus.OK;
             }
             else
             {
-                sbMessage = " CmdSendRead2 RecvAsync Data Error !!";
-                _strRevMessage = sbMessage;
+                strMessage = " CmdSendRead2 RecvAsync Data Error !!";
+                _strRevMessage = strMessage;
                 _revStatus = EN_RevStatus.RevDataInvalid;
             }
         }

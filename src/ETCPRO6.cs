@@ -233,33 +233,33 @@ namespace ETCPRO6
 				_cmdReadType = ComCommand.EN_CmdReadType.Cmd_Nothing;
 				return false;
 			}
-			byte[] data2 = new byte[datalen];
+			byte[] bytCmdData = new byte[datalen];
 			// No check is made here that the frame is long enough for datalen; a length that runs
 			// past the end of the array makes Array.Copy throw.
-			Array.Copy(bytData, 7, data2, 0, datalen);
-			int cmdCode = ((data2[0] << 8) | data2[1]);
+			Array.Copy(bytData, 7, bytCmdData, 0, datalen);
+			int cmdCode = ((bytCmdData[0] << 8) | bytCmdData[1]);
 			// Enum.ToObject accepts any integer, so unknown codes reach the default branch and are
 			// reset to Cmd_Nothing.
 			ComCommand.EN_CmdReadType cmdType = (ComCommand.EN_CmdReadType)Enum.ToObject(typeof(ComCommand.EN_CmdReadType), cmdCode);
 			_cmdReadType = cmdType;
-			bool bol2 = false;
+			bool bolResult = false;
 			switch (cmdType)
 			{
 				case ComCommand.EN_CmdReadType.Cmd_AC:
-					bol2 = CmdCode_AC(datalen, data2);
+					bolResult = CmdCode_AC(datalen, bytCmdData);
 					break;
 				case ComCommand.EN_CmdReadType.Cmd_CS:
-					bol2 = CmdCode_CS(datalen, data2);
+					bolResult = CmdCode_CS(datalen, bytCmdData);
 					break;
 				case ComCommand.EN_CmdReadType.Cmd_LD:
-					bol2 = CmdCode_LD(datalen, data2);
+					bolResult = CmdCode_LD(datalen, bytCmdData);
 					break;
 				default:
-					bol2 = false;
+					bolResult = false;
 					_cmdReadType = ComCommand.EN_CmdReadType.Cmd_Nothing;
 					break;
 			}
-			return bol2;
+			return bolResult;
 		}
 		/// <summary>
 		/// NAKの発生原因判定
@@ -320,7 +320,7 @@ namespace ETCPRO6
 		// LD コマンドの解析
 		private bool CmdCode_LD(int dlen, byte[] bytData)
 		{
-			int i, b, s, e, s1, d2;
+			int i, intYear, intMonth, intDay, intHour, intMinute, intSecond, intTani;
 
 			if (dlen != ComCommand.CMD_LD_LEN) return false;
 
@@ -332,11 +332,10 @@ namespace ETCPRO6
 			// 乗継経路情報
 			for(i=0; i < 2; i++)
 			{
-				b = bytData[3 + i * 6];
 				// Each route block is 6 bytes (i*6): country code is 8 bits of the first byte plus
 				// the top 2 bits of the next, giving a 10-bit value; operator ID is the low 6 bits
 				// of that byte plus the following byte, 14 bits.
-				_dataLD.intCountryCode[i] = (b<<2)|((bytData[4 + i*6]>>6)&0x03);
+				_dataLD.intCountryCode[i] = (bytData[3 + i*6]<<2)|((bytData[4 + i*6]>>6)&0x03);
 				_dataLD.intJigyousyaID[i] = ((bytData[4+i*6]&0x3F)<<8)|bytData[5+i*6];
 				// Route and interchange numbers are BCD digits packed in nibbles. For example,
 				// bytes 6/7 = 0x_1, 0x2_ give route 12.
@@ -346,36 +345,34 @@ namespace ETCPRO6
 			// 通行年
 			// 通行月
 			// 通行日
-			i = 1997 + ((bytData[15]>>1)&0x7F);
-			s1 = ((bytData[15]&0x01)<<3)|((bytData[16]>>5)&0x07);
-			b = bytData[16]&0x1F;
-			string temp = i.ToString("0000") + "/" + s1.ToString("00") + "/" + b.ToString("00");
+			intYear = 1997 + ((bytData[15]>>1)&0x7F);
+			intMonth = ((bytData[15]&0x01)<<3)|((bytData[16]>>5)&0x07);
+			intDay = bytData[16]&0x1F;
+			string strDate = intYear.ToString("0000") + "/" + intMonth.ToString("00") + "/" + intDay.ToString("00");
 			// The time is 5-bit hour, 6-bit minute and 5-bit seconds-in-two-second steps. Seconds
 			// are therefore always even, from 0 to 62.
-			e = (bytData[17] >> 3) & 0x1F;
-			s = ((bytData[17] & 0x07) << 3) | ((bytData[18] >> 5) & 0x07);
-			d2 = (bytData[18] & 0x1F) * 2;
-			string temp2 = e.ToString("00") + ":" + s.ToString("00") + ":" + d2.ToString("00");
+			intHour = (bytData[17] >> 3) & 0x1F;
+			intMinute = ((bytData[17] & 0x07) << 3) | ((bytData[18] >> 5) & 0x07);
+			intSecond = (bytData[18] & 0x1F) * 2;
+			string strTime = intHour.ToString("00") + ":" + intMinute.ToString("00") + ":" + intSecond.ToString("00");
 
 			DateTime dtResult;
 			// An invalid packed date such as month 0 or 13 makes TryParse fail. The date becomes
 			// null while the date and time strings still hold the raw text.
-			_dataLD.dtKakinDateTime = DateTime.TryParse(temp + " " + temp2, out dtResult) ? dtResult : (DateTime?)null;
-			_dataLD.strKakinDate = temp;
-			_dataLD.strKakinTime = temp2;
+			_dataLD.dtKakinDateTime = DateTime.TryParse(strDate + " " + strTime, out dtResult) ? dtResult : (DateTime?)null;
+			_dataLD.strKakinDate = strDate;
+			_dataLD.strKakinTime = strTime;
 			_dataLD.intKakinSyasyu = bytData[19];			// 課金車種
 
 			// The amount is a 24-bit value offset by 0x800000, so it can be negative. For example,
 			// 0x800064 gives 100 and 0x7FFF9C gives -100.
-			i = bytData[20] * 0x10000 + bytData[21] * 0x100 + bytData[22];	// 料金額
-			_dataLD.intRyoukin = i - 0x800000;
-			i = bytData[23] * 0x100 + bytData[24];			//料金単位
-			_dataLD.intTani = i;
+			_dataLD.intRyoukin = bytData[20] * 0x10000 + bytData[21] * 0x100 + bytData[22] - 0x800000;	// 料金額
+			intTani = bytData[23] * 0x100 + bytData[24];			//料金単位
+			_dataLD.intTani = intTani;
 
 			// The top nibble of the unit word selects the label; 0xBBBB is checked before the
 			// 0x0392 mask because its top nibble is 0xB, which falls to the default.
-			s = (i >> 12) & 0x0F;
-			switch (s)
+			switch ((intTani >> 12) & 0x0F)
 			{
 				case 9:
 					_dataLD.strTani = "度数";
@@ -384,12 +381,12 @@ namespace ETCPRO6
 					_dataLD.strTani = "単位";
 					break;
 				default:
-					if (i == 0xBBBB)
+					if (intTani == 0xBBBB)
 					{
 						_dataLD.strTani = "未確定";
 					}
 					else
-						if ((i & 0x0392) == 0x0392)
+						if ((intTani & 0x0392) == 0x0392)
 					{
 						_dataLD.strTani = "円";
 					}

@@ -98,10 +98,10 @@ namespace ETCPRO6
             // Text is used rather than SelectedItem, so a typed number is accepted as well as a
             // listed one.
             string strRemoveCardNoStr = cboCardNo.Text;
-            ClsMessage.StMsgBoxItem _st = ClsMessage.GetMsgItem(ClsMessage.EN_MessageType.DuplicateRecordRemoval1, strRemoveCardNoStr);
+            ClsMessage.StMsgBoxItem stMsgItem = ClsMessage.GetMsgItem(ClsMessage.EN_MessageType.DuplicateRecordRemoval1, strRemoveCardNoStr);
             // Only an explicit No stops here. Any other result confirms the card number and closes
             // the dialog with OK.
-            if (DispMessageResult(_st) == DialogResult.No)
+            if (DispMessageResult(stMsgItem) == DialogResult.No)
             {
                 return;
             }
@@ -129,23 +129,20 @@ namespace ETCPRO6
             e.DrawBackground();
             var cb = (ComboBox)sender;
             var str = e.Index > -1 ? cb.Items[e.Index].ToString() : "";
-            Color backBrush;
+            Color backColor;
             if ((e.State & DrawItemState.ComboBoxEdit) == DrawItemState.ComboBoxEdit)
             {
-                backBrush = e.BackColor;
-                Color _ = e.ForeColor;
+                backColor = e.BackColor;
             }
             else if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
             {
-                backBrush = SystemColors.Highlight;
-                Color _ = SystemColors.HighlightText;
+                backColor = SystemColors.Highlight;
             }
             else
             {
-                backBrush = e.BackColor;
-                Color _ = e.ForeColor;
+                backColor = e.BackColor;
             }
-            using (Brush fillBrush = new SolidBrush(backBrush))
+            using (Brush fillBrush = new SolidBrush(backColor))
             {
                 e.Graphics.FillRectangle(fillBrush, e.Bounds);
             }
@@ -166,23 +163,20 @@ namespace ETCPRO6
         {
             var cb = (ComboBox)sender;
             e.DrawBackground();
-            Color backBrush;
+            Color backColor;
             if ((e.State & DrawItemState.ComboBoxEdit) == DrawItemState.ComboBoxEdit)
             {
-                backBrush = e.BackColor;
-                Color _ = e.ForeColor;
+                backColor = e.BackColor;
             }
             else if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
             {
-                backBrush = SystemColors.Highlight;
-                Color _ = SystemColors.HighlightText;
+                backColor = SystemColors.Highlight;
             }
             else
             {
-                backBrush = e.BackColor;
-                Color _ = e.ForeColor;
+                backColor = e.BackColor;
             }
-            using (Brush fillBrush = new SolidBrush(backBrush))
+            using (Brush fillBrush = new SolidBrush(backColor))
             {
                 e.Graphics.FillRectangle(fillBrush, e.Bounds);
             }
@@ -190,17 +184,17 @@ namespace ETCPRO6
             if (str != "")
             {
                 var dy = (e.Bounds.Height - e.Graphics.MeasureString(str, cb.Font).Height) / 2;
-                var _strZeroCard = "0000";
+                var strZeroCard = "0000";
                 using (Brush foreBrush = new SolidBrush(e.ForeColor))
                 {
-                    using (Brush _foreBrush = new SolidBrush(Color.LightGray))
+                    using (Brush grayBrush = new SolidBrush(Color.LightGray))
                     {
                         e.Graphics.DrawString(str, cb.Font, foreBrush, e.Bounds.X, (e.Bounds.Y + dy));
                         // The "0000" prefix is drawn again in light gray at the same origin as the
                         // full string, so it covers the dark glyphs of the first four characters.
-                        if (str.Substring(0, 4) == _strZeroCard)
+                        if (str.Substring(0, 4) == strZeroCard)
                         {
-                            e.Graphics.DrawString(_strZeroCard, cb.Font, _foreBrush, e.Bounds.X, e.Bounds.Y + dy);
+                            e.Graphics.DrawString(strZeroCard, cb.Font, grayBrush, e.Bounds.X, e.Bounds.Y + dy);
                         }
                     }
                 }
@@ -249,7 +243,7 @@ namespace ETCPRO6
 
         public DialogResult DispMessageResult(ClsMessage.StMsgBoxItem boxItem)
         {
-            DialogResult _res = DialogResult.Cancel;
+            DialogResult dlgResult = DialogResult.Cancel;
 
             // Off the UI thread the box is still shown through DispMessage, but this method then
             // always returns Cancel.
@@ -259,9 +253,9 @@ namespace ETCPRO6
             }
             else
             {
-                _res = MessageBox.Show(this, boxItem.strMessage, boxItem.strTitol, boxItem.buttons, boxItem.icon, MessageBoxDefaultButton.Button1);
+                dlgResult = MessageBox.Show(this, boxItem.strMessage, boxItem.strTitol, boxItem.buttons, boxItem.icon, MessageBoxDefaultButton.Button1);
             }
-            return _res;
+            return dlgResult;
         }
 
         protected override void Dispose(bool disposing)

@@ -44,8 +44,8 @@ namespace ETCPRO6
         {
             int intDeleteType = _optDeleteType_0.Checked ? 0 : 1;
             //現在表示されている全件/選択行の利用履歴をデータベースから削除します。よろしいですか?
-            ClsMessage.StMsgBoxItem _st = ClsMessage.GetMsgItem(ClsMessage.EN_MessageType.DataDelete1, (intDeleteType == 0) ? "全件" : "選択行");
-            if (DispMessageResult(_st) == DialogResult.No)
+            ClsMessage.StMsgBoxItem stMsgItem = ClsMessage.GetMsgItem(ClsMessage.EN_MessageType.DataDelete1, (intDeleteType == 0) ? "全件" : "選択行");
+            if (DispMessageResult(stMsgItem) == DialogResult.No)
             {
                 return;
             }
@@ -71,7 +71,7 @@ namespace ETCPRO6
 
         public DialogResult DispMessageResult(ClsMessage.StMsgBoxItem boxItem)
         {
-            DialogResult _res = DialogResult.Cancel;
+            DialogResult dlgResult = DialogResult.Cancel;
 
             if (this.InvokeRequired)
             {
@@ -79,9 +79,9 @@ namespace ETCPRO6
             }
             else
             {
-                _res = MessageBox.Show(this, boxItem.strMessage, boxItem.strTitol, boxItem.buttons, boxItem.icon, MessageBoxDefaultButton.Button1);
+                dlgResult = MessageBox.Show(this, boxItem.strMessage, boxItem.strTitol, boxItem.buttons, boxItem.icon, MessageBoxDefaultButton.Button1);
             }
-            return _res;
+            return dlgResult;
         }
 
         protected override void Dispose(bool disposing)

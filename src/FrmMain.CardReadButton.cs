@@ -48,7 +48,7 @@ namespace ETCPRO6
         /// <summary>
         /// カード読込ボタン カスタマイズ用処理
         /// </summary>
-        private async void CardReadBtnCostDefineFunc()
+        private async void CardReadBtnCustomDefineFunc()
         {
             bool blnRetc;
             DataTable dataTable = new DataTable();

@@ -241,7 +241,7 @@ namespace ETCPRO6
 
         private void btnCardRead_Click(object sender, EventArgs e)
         {
-            CardReadBtnCostDefineFunc();
+            CardReadBtnCustomDefineFunc();
         }
 
         private void btnViewCls_Click(object sender, EventArgs e)

@@ -320,8 +320,8 @@ namespace ETCPRO6
         /// </summary>
         private void ControlEnable_InitialDisplay()
         {
-            bool _blnDBEnable; // データベースが使用出来るか
-            ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out var intCO02Cnt);
+            bool blnDBEnable; // データベースが使用出来るか
+            ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out var intDataCnt);
             pnlGroupSelect.Enabled = true;
             pnlCardSelect.Enabled = true;
             _optSelectMode_0.Enabled = true;// 開始日時で選択
@@ -336,8 +336,8 @@ namespace ETCPRO6
             btnViewCls.Enabled = false;// 画面クリア　ボタン
             btnDBEntry.Enabled = false;// 生データ登録　ボタン
 
-            _blnDBEnable = intCO02Cnt > 0;
-            btnDBRead.Enabled = _blnDBEnable;// データ表示　ボタン
+            blnDBEnable = intDataCnt > 0;
+            btnDBRead.Enabled = blnDBEnable;// データ表示　ボタン
             btnDBDelete.Enabled = false;// DB参照　ボタン
 
             btnPrintDefault.Enabled = false;// 標準印刷　ボタン 
@@ -445,11 +445,11 @@ namespace ETCPRO6
                 // In state 2 (finished), output actions follow whether the grid has rows, desktop
                 // printing also needs the printer, and data display needs stored rows.
                 case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
+                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intDataCnt);
                     blnFlag[1] = true;
                     blnFlag[2] = dataGridView1.Rows.Count > 0;
                     blnFlag[3] = blnFlag[2] && ClsStatusInfo.PrnConnectFlag;
-                    blnFlag[4] = intCO02Cnt > 0;
+                    blnFlag[4] = intDataCnt > 0;
 
                     pnlGroupSelect.Enabled = blnFlag[1];
                     pnlCardSelect.Enabled = blnFlag[1];
@@ -508,9 +508,9 @@ namespace ETCPRO6
                     mnuRecordDelete.Enabled = false; // マルチドキュメントメニューデータ削除サブメニュー　項目 Enable
                     break;
                 case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
+                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intDataCnt);
                     blnFlag[1] = true;
-                    blnFlag[2] = intCO02Cnt > 0;
+                    blnFlag[2] = intDataCnt > 0;
 
                     btnCardRead.Enabled = blnFlag[0];
                     btnViewCls.Enabled = blnFlag[0];
@@ -550,9 +550,9 @@ namespace ETCPRO6
                     mnuPrintDesktop.Enabled = false; // マルチドキュメントメニューデスクトップ印刷　項目 Enable
                     break;
                 case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
+                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intDataCnt);
                     blnFlag[1] = true;
-                    blnFlag[2] = intCO02Cnt > 0;
+                    blnFlag[2] = intDataCnt > 0;
 
                     btnCardRead.Enabled = blnFlag[0];
                     btnViewCls.Enabled = blnFlag[0];
@@ -607,11 +607,11 @@ namespace ETCPRO6
                     mnuHelp.Enabled = false;// マルチドキュメントメニュー
                     break;
                 case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
+                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intDataCnt);
                     blnFlag[1] = true;
                     blnFlag[2] = dataGridView1.Rows.Count > 0;
                     blnFlag[3] = blnFlag[2] && ClsStatusInfo.PrnConnectFlag;
-                    blnFlag[4] = intCO02Cnt > 0;
+                    blnFlag[4] = intDataCnt > 0;
                     // The menu item under index 5 is enabled only when rows exist and CheckZero is
                     // true. Index 6 is the opposite case, and DbDelete uses it for the delete
                     // submenu.
@@ -675,11 +675,11 @@ namespace ETCPRO6
                     mnuHelp.Enabled = false;// マルチドキュメントメニュー
                     break;
                 case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
+                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intDataCnt);
                     blnFlag[1] = true;
                     blnFlag[2] = dataGridView1.Rows.Count > 0;
                     blnFlag[3] = blnFlag[2] && ClsStatusInfo.PrnConnectFlag;
-                    blnFlag[4] = intCO02Cnt > 0;
+                    blnFlag[4] = intDataCnt > 0;
                     blnFlag[5] = blnFlag[2] && ClsGlobal.clsCardNumberInpInfo.CheckZero;//データ削除の活性化
                     blnFlag[6] = blnFlag[2] && !ClsGlobal.clsCardNumberInpInfo.CheckZero;//データ削除の活性化
 
@@ -739,11 +739,11 @@ namespace ETCPRO6
                     mnuHelp.Enabled = false;// マルチドキュメントメニュー
                     break;
                 case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
+                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intDataCnt);
                     blnFlag[1] = true;
                     blnFlag[2] = dataGridView1.Rows.Count > 0;
                     blnFlag[3] = blnFlag[2] && ClsStatusInfo.PrnConnectFlag;
-                    blnFlag[4] = intCO02Cnt > 0;
+                    blnFlag[4] = intDataCnt > 0;
                     // 表示中の利用履歴に合わせて戻す（カード読込み：画面クリア・DB登録、DB読込み：DB削除・重複レコード表示）
                     blnFlag[5] = blnFlag[2] && dataGridView1.Tag.Equals("カード読込み");
                     blnFlag[6] = blnFlag[2] && dataGridView1.Tag.Equals("DB読込み");
@@ -871,13 +871,13 @@ namespace ETCPRO6
                     mnuRecordDelete.Enabled = false;
                     break;
                 case 2:
-                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intCO02Cnt);
+                    ClsGlobal.clsMainDB.GetDataTableDataCount(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, out int intDataCnt);
                     blnFlag[1] = true;
                     // After a removal, the date and card controls turn back on only when the grid
                     // is empty.
                     blnFlag[2] = dataGridView1.Rows.Count > 0;
                     blnFlag[3] = !blnFlag[2];
-                    blnFlag[4] = intCO02Cnt > 0;
+                    blnFlag[4] = intDataCnt > 0;
 
                     pnlGroupSelect.Enabled = blnFlag[1]; 
                     pnlCardSelect.Enabled = blnFlag[3];

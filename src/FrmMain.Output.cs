@@ -99,8 +99,7 @@ namespace ETCPRO6
         /// </summary>
         private void PrintOutOnePageDraw(System.Drawing.Graphics gr, float width, float height)
         {
-            // strDate holds whatever string field is being copied, not only dates.
-            string strDate = null;
+            string strData = null;
             string strWork = null;
             // At most 20 trip records per page. Each record takes two text lines, so the body
             // holds up to 40 lines, fewer when a group subtotal is printed on the page.
@@ -161,10 +160,10 @@ namespace ETCPRO6
                 {
                     // Only card-read data (type 1) can mix groups, so only it checks for a group
                     // break. Type 0 prints one group and gets a single subtotal at the end.
-                    strDate = dt.Rows[0]["グループ名"].ToString();
+                    strData = dt.Rows[0]["グループ名"].ToString();
 
                     //グループ名変更チェック-----
-                    if (_clsPrintOutInfo._strPrnOutKeyGroupName != strDate)
+                    if (_clsPrintOutInfo._strPrnOutKeyGroupName != strData)
                     {
                         #region "グループ印刷"
                         // Group change: the subtotal for the group just finished is printed before
@@ -184,7 +183,7 @@ namespace ETCPRO6
                         // A subtotal uses two text-line heights, the same as one trip record.
                         lngYpsi += _clsPrintOutInfo._fltMojiHeight * 2;
 
-                        _clsPrintOutInfo._strPrnOutKeyGroupName = strDate;
+                        _clsPrintOutInfo._strPrnOutKeyGroupName = strData;
                         _clsPrintOutInfo._intPrnOutGroupCount = 0;
                         _clsPrintOutInfo._intPrnOutGroupMoney = 0;
                         // The subtotal uses one of the 20 record slots. Without this increment, a
@@ -208,46 +207,46 @@ namespace ETCPRO6
                 // The upper line holds card number, CAR_CODE, JID_IN, ITC_IN and ITC_OUT in the
                 // order of the five rectangles in _dicMojiData[0]. The field order must match that
                 // layout.
-                strDate = (_clsPrintOutInfo._intPrnOutDataType == 0) ? _clsPrintOutInfo._strPrnOutCardNumber : dt.Rows[0]["カードNO"].ToString();
-                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strDate;
+                strData = (_clsPrintOutInfo._intPrnOutDataType == 0) ? _clsPrintOutInfo._strPrnOutCardNumber : dt.Rows[0]["カードNO"].ToString();
+                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strData;
                 intIndex++;
-                strDate = dt.Rows[0]["CAR_CODE"].ToString();
-                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["CAR_CODE"].ToString();
+                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strData;
                 intIndex++;
-                strDate = dt.Rows[0]["JID_IN"].ToString();
-                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["JID_IN"].ToString();
+                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strData;
                 intIndex++;
-                strDate = dt.Rows[0]["ITC_IN"].ToString();
-                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["ITC_IN"].ToString();
+                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strData;
                 intIndex++;
-                strDate = dt.Rows[0]["ITC_OUT"].ToString();
-                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["ITC_OUT"].ToString();
+                _clsPrintOutInfo._dicMojiData[0][intIndex].strMoji = strData;
                 intIndex++;
                 
                 // The lower line holds seven fields in the order of the seven rectangles in
                 // _dicMojiData[1]. The fee goes into strWork so it can also be added to the
                 // subtotal.
                 intIndex = 0;
-                strDate = dt.Rows[0]["ご利用日"].ToString();
-                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["ご利用日"].ToString();
+                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strData;
                 intIndex++;
-                strDate = dt.Rows[0]["通過時間"].ToString();
-                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["通過時間"].ToString();
+                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strData;
                 intIndex++;
                 strWork = dt.Rows[0]["通行料金"].ToString();
                 _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strWork;
                 intIndex++;
-                strDate = dt.Rows[0]["車種"].ToString();
-                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["車種"].ToString();
+                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strData;
                 intIndex++;
-                strDate = dt.Rows[0]["JID_IN_NAME"].ToString();
-                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["JID_IN_NAME"].ToString();
+                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strData;
                 intIndex++;
-                strDate = dt.Rows[0]["入口料金所"].ToString();
-                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["入口料金所"].ToString();
+                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strData;
                 intIndex++;
-                strDate = dt.Rows[0]["出口料金所"].ToString();
-                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strDate;
+                strData = dt.Rows[0]["出口料金所"].ToString();
+                _clsPrintOutInfo._dicMojiData[1][intIndex].strMoji = strData;
                 intIndex++;
 
                 // Only fees ending in 円 are added to the group total, and a non-numeric amount

@@ -213,12 +213,12 @@ namespace ETCPRO6
 
             // Card number and group are written into both the key-style columns and the display
             // columns, so every stored row carries the values the user confirmed in the dialog.
-            foreach (DataRow col in dtData.Rows)
+            foreach (DataRow dataRow in dtData.Rows)
             {
-                col["CARD_ID"] = strCardNumber;
-                col["カードNO"] = strCardNumber;
-                col["GROUP_NAME"] = strGropName;
-                col["グループ名"] = strGropName;
+                dataRow["CARD_ID"] = strCardNumber;
+                dataRow["カードNO"] = strCardNumber;
+                dataRow["GROUP_NAME"] = strGropName;
+                dataRow["グループ名"] = strGropName;
             }
 
             //DBに書き込む
@@ -456,10 +456,10 @@ namespace ETCPRO6
             string micoic = cboCardSelect.Text;
 
             //削除条件を選択してもらう。
-            FrmDeleteSelect frmTmp = new FrmDeleteSelect();
-            if (frmTmp.ShowDialog() != DialogResult.OK)
+            FrmDeleteSelect frmDeleteSelect = new FrmDeleteSelect();
+            if (frmDeleteSelect.ShowDialog() != DialogResult.OK)
             {
-                frmTmp.Dispose();
+                frmDeleteSelect.Dispose();
                 return;
             }
 
@@ -475,8 +475,8 @@ namespace ETCPRO6
 
             this.Refresh();
 
-            int intDeleteType = frmTmp._intDeleteType;
-            frmTmp.Dispose();
+            int intDeleteType = frmDeleteSelect._intDeleteType;
+            frmDeleteSelect.Dispose();
 
             int? intTmpRows = null;
             int? intTmpSum = null;

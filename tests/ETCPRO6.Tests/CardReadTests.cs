@@ -102,7 +102,7 @@ namespace ETCPRO6.Tests
                 box.DialogResult = DialogResult.OK;
             }, () =>
             {
-                Call(frm, "CardReadBtnCostDefineFunc");
+                Call(frm, "CardReadBtnCustomDefineFunc");
                 WaitFor(() => ClsStatusInfo.OperatingCondition == 0);
             });
             return lstMsg;
