@@ -181,12 +181,12 @@ namespace ETCPRO6
             // Two templates share one title. Warnings use clsStMsgBoxItem with OK only, and
             // confirmations and completions use funcMsgBoxItem with the Information icon.
             StMsgBoxItem clsStMsgBoxItem;
-            clsStMsgBoxItem.strTitol = _strAppTitol; ;
+            clsStMsgBoxItem.strTitol = _strAppTitol;
             clsStMsgBoxItem.buttons = MessageBoxButtons.OK;
             clsStMsgBoxItem.icon = MessageBoxIcon.Warning;
 
             StMsgBoxItem funcMsgBoxItem;
-            funcMsgBoxItem.strTitol = _strAppTitol; ;
+            funcMsgBoxItem.strTitol = _strAppTitol;
             funcMsgBoxItem.buttons = MessageBoxButtons.OK;
             funcMsgBoxItem.icon = MessageBoxIcon.Information;
 
@@ -642,7 +642,7 @@ namespace ETCPRO6
             //表示画面を強制非活性
             Form frmGetActivce = Form.ActiveForm;
             bool bolEnable = frmGetActivce?.Enabled ?? false;
-            frmGetActivce?.Invoke((Delegate)new Action(() =>
+            frmGetActivce?.Invoke(new Action(() =>
             {
                 frmGetActivce.Enabled = false;
             }));
@@ -659,7 +659,7 @@ namespace ETCPRO6
             //変更可能領域 END
 
             //表示画面を活性に戻す
-            frmGetActivce?.Invoke((Delegate)new Action(() =>
+            frmGetActivce?.Invoke(new Action(() =>
             {
                 frmGetActivce.Enabled = bolEnable;
             }));

@@ -244,7 +244,7 @@ namespace ETCPRO6
 
             // キャンセルタイマークリア
             this._timCancelWrite.Enabled = false;
-            this._timCancelWrite.Interval = (double)tmout;
+            this._timCancelWrite.Interval = tmout;
             try
             {
                 _bolTimeOutWrite = false;
@@ -306,7 +306,7 @@ namespace ETCPRO6
             SetCancelRegistration(out var tokenRegistration, _ctsRead.Token); // cts キャンセルしたらuart クリア
             // キャンセルタイマークリア
             this._timCancelRead.Enabled = false;
-            this._timCancelRead.Interval = (double)tmout;
+            this._timCancelRead.Interval = tmout;
             // The delay is applied before the timer starts, so it does not count against tmout.
             if (delay > 0) { await Task.Delay(delay); }
 
@@ -384,7 +384,7 @@ namespace ETCPRO6
             SetCancelRegistration(out var tokenRegistration, _ctsRead.Token); // cts キャンセルしたらuart クリア
             // キャンセルタイマークリア
             this._timCancelRead.Enabled = false;
-            this._timCancelRead.Interval = (double)tmout1;
+            this._timCancelRead.Interval = tmout1;
             if (delay > 0) { await Task.Delay(delay); }
 
             _bolTimeOutRead = false;
@@ -403,7 +403,7 @@ namespace ETCPRO6
 
                     // Takes effect on the next re-enable; after the first chunk every wait uses
                     // tmout2.
-                    this._timCancelRead.Interval = (double)tmout2;
+                    this._timCancelRead.Interval = tmout2;
                     total += rlt;
                     offset += rlt;
                 }

@@ -301,17 +301,17 @@ namespace ETCPRO6
             // column labels and a 2-pixel rule. It returns the Y position where the body starts.
             using (StringFormat sf = new StringFormat())
             {
-                float lngXpsi = (float)0.0; //横座標
-                float lngYpsi = (float)0.0; //縦座標
+                float lngXpsi = 0f; //横座標
+                float lngYpsi = 0f; //縦座標
                 string strPos;
                 SizeF strSize;
                 RectangleF layoutArea;
                 float lngLineY;
 
                 #region "タイトル部"
-                using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", (float)16, FontStyle.Bold))
+                using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", 16f, FontStyle.Bold))
                 {
-                    lngXpsi = (float)106.0; //横座標
+                    lngXpsi = 106f; //横座標
                     strPos = "ＥＴＣ利用履歴明細表";
                     sf.LineAlignment = StringAlignment.Center;
                     sf.Alignment = StringAlignment.Near;
@@ -320,9 +320,9 @@ namespace ETCPRO6
                     gr.DrawString(strPos, fnt, Brushes.Black, layoutArea, sf);
                     lngYpsi += strSize.Height;
                 }
-                using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", (float)11))
+                using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", 11f))
                 {
-                    lngXpsi = (float)834.0; //横座標
+                    lngXpsi = 834f; //横座標
                     strPos = "出力日： " + strDate;
                     sf.LineAlignment = StringAlignment.Center;
                     sf.Alignment = StringAlignment.Far;
@@ -350,9 +350,9 @@ namespace ETCPRO6
                 #endregion タイトル部
 
                 #region "ラベル部"
-                using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", (float)12, FontStyle.Bold))
+                using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", 12f, FontStyle.Bold))
                 {
-                    lngXpsi = (float)0.0; //横座標
+                    lngXpsi = 0f; //横座標
                     strPos = "ご利用日";
                     sf.LineAlignment = StringAlignment.Center;
                     sf.Alignment = StringAlignment.Near;
@@ -419,7 +419,7 @@ namespace ETCPRO6
                     lngYpsi += strSize.Height;
 
                     Pen lnPen = new Pen(Color.Black, 2);
-                    gr.DrawLine(lnPen, (float)0, lngLineY, (float)grwidth, lngLineY);
+                    gr.DrawLine(lnPen, 0f, lngLineY, grwidth, lngLineY);
                     lnPen.Dispose();
                     ypsi = lngYpsi;
                 }
@@ -431,7 +431,7 @@ namespace ETCPRO6
         /// </summary>
         private void PrintOutOneDataDraw(System.Drawing.Graphics gr, ClsPrintOutData[] clsPrnData, float ypsi)
         {
-            using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", (float)11))
+            using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", 11f))
             {
                 // The cached rectangles are relative to the record's top. Adding ypsi places them
                 // on the current row without changing the cache.
@@ -462,7 +462,7 @@ namespace ETCPRO6
 
             using (StringFormat sf = new StringFormat())
             {
-                using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", (float)11))
+                using (System.Drawing.Font fnt = new System.Drawing.Font("ＭＳ ゴシック", 11f))
                 {
                     _clsPrintOutInfo.ClearDicMojiData();
 
@@ -479,8 +479,8 @@ namespace ETCPRO6
                     ClsPrintOutData[] workData0 = new ClsPrintOutData[5];    //座標作業用領域
 
                     intfor2 = 0;
-                    fltXps = (float)0.0;
-                    fltYps = (float)0.0;
+                    fltXps = 0f;
+                    fltYps = 0f;
 
                     workData0[intfor2] = new ClsPrintOutData();
                     workData0[intfor2].sfmMoji = new StringFormat();
@@ -490,7 +490,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth, sf);
                     workData0[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)257.0;
+                    fltXps += 257f;
 
                     workData0[intfor2] = new ClsPrintOutData();
                     workData0[intfor2].sfmMoji = new StringFormat();
@@ -500,7 +500,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth);
                     workData0[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)92.0;
+                    fltXps += 92f;
 
                     workData0[intfor2] = new ClsPrintOutData();
                     workData0[intfor2].sfmMoji = new StringFormat();
@@ -510,7 +510,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth);
                     workData0[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)134.0;
+                    fltXps += 134f;
 
                     workData0[intfor2] = new ClsPrintOutData();
                     workData0[intfor2].sfmMoji = new StringFormat();
@@ -520,7 +520,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth);
                     workData0[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)316.0;
+                    fltXps += 316f;
 
                     workData0[intfor2] = new ClsPrintOutData();
                     workData0[intfor2].sfmMoji = new StringFormat();
@@ -530,7 +530,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth);
                     workData0[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)332.0;
+                    fltXps += 332f;
 
                     _clsPrintOutInfo._dicMojiData.Add(0, workData0);
 
@@ -540,7 +540,7 @@ namespace ETCPRO6
                     ClsPrintOutData[] workData1 = new ClsPrintOutData[7];    //座標作業用領域
 
                     intfor2 = 0;
-                    fltXps = (float)0.0;
+                    fltXps = 0f;
                     // The lower line starts one text height below the upper line. The height is
                     // truncated to an int so rows land on whole pixels.
                     fltYps = (int)sSize.Height;
@@ -565,7 +565,7 @@ namespace ETCPRO6
                     // position is then reset to 181, the column where the fee label starts.
                     workData1[intfor2].recWaku = new RectangleF(fltXps - 5, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps = (float)181.0;
+                    fltXps = 181f;
 
                     workData1[intfor2] = new ClsPrintOutData();
                     workData1[intfor2].sfmMoji = new StringFormat();
@@ -578,7 +578,7 @@ namespace ETCPRO6
                     // plus 円.
                     workData1[intfor2].recWaku = new RectangleF(fltXps + 71 - sSize.Width, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)76.0;
+                    fltXps += 76f;
 
                     workData1[intfor2] = new ClsPrintOutData();
                     workData1[intfor2].sfmMoji = new StringFormat();
@@ -588,7 +588,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth, sf);
                     workData1[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)92.0;
+                    fltXps += 92f;
 
                     workData1[intfor2] = new ClsPrintOutData();
                     workData1[intfor2].sfmMoji = new StringFormat();
@@ -598,7 +598,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth, sf);
                     workData1[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)134.0;
+                    fltXps += 134f;
 
                     workData1[intfor2] = new ClsPrintOutData();
                     workData1[intfor2].sfmMoji = new StringFormat();
@@ -608,7 +608,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth, sf);
                     workData1[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)316.0;
+                    fltXps += 316f;
 
                     workData1[intfor2] = new ClsPrintOutData();
                     workData1[intfor2].sfmMoji = new StringFormat();
@@ -618,7 +618,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth, sf);
                     workData1[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)332.0;
+                    fltXps += 332f;
 
                     _clsPrintOutInfo._dicMojiData.Add(1, workData1);
                     #endregion "明細（下段）"
@@ -627,8 +627,8 @@ namespace ETCPRO6
                     ClsPrintOutData[] workData2 = new ClsPrintOutData[3];    //座標作業用
 
                     intfor2 = 0;
-                    fltXps = (float)0.0;
-                    fltYps = (float)0.0;
+                    fltXps = 0f;
+                    fltYps = 0f;
 
                     workData2[intfor2] = new ClsPrintOutData();
                     workData2[intfor2].sfmMoji = new StringFormat();
@@ -642,7 +642,7 @@ namespace ETCPRO6
                     workData2[intfor2].recWaku = new RectangleF(fltXps, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
                     fltXps += sSize.Width;
-                    fltXps = (float)0.0; //横座標
+                    fltXps = 0f; //横座標
                     fltYps += (int)sSize.Height;
 
                     workData2[intfor2] = new ClsPrintOutData();
@@ -653,7 +653,7 @@ namespace ETCPRO6
                     sSize = gr.MeasureString(strWork, fnt, grwidth, sf);
                     workData2[intfor2].recWaku = new RectangleF(fltXps + 1, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)179.0;
+                    fltXps += 179f;
 
                     workData2[intfor2] = new ClsPrintOutData();
                     workData2[intfor2].sfmMoji = new StringFormat();
@@ -666,7 +666,7 @@ namespace ETCPRO6
                     // moves.
                     workData2[intfor2].recWaku = new RectangleF(fltXps + 71 - sSize.Width, fltYps, sSize.Width, sSize.Height);
                     intfor2++;
-                    fltXps += (float)78.0;
+                    fltXps += 78f;
 
                     _clsPrintOutInfo._dicMojiData.Add(2, workData2);
                     #endregion "グループ"
