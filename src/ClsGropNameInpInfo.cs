@@ -68,14 +68,13 @@ namespace ETCPRO6
             }
             set
             {
-                string strRes = value;
                 switch (_enmSelType)
                 {
                     case EN_SelType.Input:              // 入力
-                        _strGropNameInput = strRes;
+                        _strGropNameInput = value;
                         break;
                     case EN_SelType.Selection:          // リスト選択
-                        _strGropNameSelect = strRes;
+                        _strGropNameSelect = value;
                         break;
                     default:
                         break;

@@ -44,8 +44,7 @@ namespace ETCPRO6
 					{
 						if (dbReader.Read())
 						{
-							object x = dbReader.GetValue(0);
-							strVersion = x.ToString();
+							strVersion = dbReader.GetValue(0).ToString();
 
 						}
 					}

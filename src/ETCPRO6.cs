@@ -1118,9 +1118,7 @@ namespace ETCPRO6
 			double dblBai = 0;
 			GetTani(intRyoukin, intTani, ref dblAns, ref dblBai);
 			// Math.Round uses banker's rounding by default, so 2.5 becomes 2.
-			int intReturn = (int)Math.Round(dblAns);
-
-			return intReturn;
+			return (int)Math.Round(dblAns);
 		}
 
 		public static void GetTani(int ryoukin, int tani, ref double AnsRyoukin, ref double AnsBairitu)

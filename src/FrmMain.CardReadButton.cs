@@ -88,11 +88,8 @@ namespace ETCPRO6
             _clsViewListData.SetDataTable(null, ClsViewListData.EN_ReadMode.Init);
             dataGridView1.Enabled = true;
 
-            int? rirekiKensuu = null;
-            RirekiKensuuDisplay(rirekiKensuu);
-
-            int? totalFee1 = null;
-            TotalFeeDisplay(totalFee1);
+            RirekiKensuuDisplay(null);
+            TotalFeeDisplay(null);
 
             Refresh();
 
@@ -154,9 +151,7 @@ namespace ETCPRO6
                 foreach (string wk in dataTable.Rows.Cast<DataRow>().Where(r => r["通行料金"].ToString().EndsWith("円")).
                                                                  Select(r => r["通行料金"].ToString().TrimEnd('円')))
                 {
-                    int w = int.TryParse(wk, out irec) ? irec : 0;
-
-                    totalFeeAll += w;
+                    totalFeeAll += int.TryParse(wk, out irec) ? irec : 0;
                 }
             }
 
@@ -199,10 +194,7 @@ namespace ETCPRO6
                     // This message is shown only when no row is selected.
                     if (selectCount is 0 || selectCount == null)
                     {
-                        string cardNumber;
-                        cardNumber = ClsGlobal.clsCardNumberInpInfo.strCardNumber;
-
-                        msgItemCardReaderr = ClsMessage.GetMsgItem(ClsMessage.EN_MessageType.CardReading2, cardNumber);
+                        msgItemCardReaderr = ClsMessage.GetMsgItem(ClsMessage.EN_MessageType.CardReading2, ClsGlobal.clsCardNumberInpInfo.strCardNumber);
 
                         DispMessage(msgItemCardReaderr);
 

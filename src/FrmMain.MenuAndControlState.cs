@@ -365,7 +365,6 @@ namespace ETCPRO6
         {
             // blnFlag is left at its default, so every element is false and every control listed
             // is disabled until the setting ends.
-            _ = ClsStatusInfo.OperatingCondition;
             bool[] blnFlag = new bool[3];
 
             btnCardRead.Enabled = blnFlag[0];

@@ -134,8 +134,7 @@ namespace ETCPRO6
             bool retFlag;
 
             // ポートを開く
-            int i = ClsGlobal.clsCmdComPort._intPortNum;
-            retFlag = ClsGlobal.clsCmdComPort.Open(i);
+            retFlag = ClsGlobal.clsCmdComPort.Open(ClsGlobal.clsCmdComPort._intPortNum);
             if (retFlag == false)
             {
                 return false;

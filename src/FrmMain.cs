@@ -350,10 +350,8 @@ namespace ETCPRO6
             _clsViewListData.SetDataView(this.dataGridView1, ClsViewListData.EN_ReadMode.Init);
             _clsViewListData.SetDataTable(null, ClsViewListData.EN_ReadMode.Init);
             this.dataGridView1.Enabled = true;
-            int? a = null;
-            RirekiKensuuDisplay(a);
-            a = null;
-            TotalFeeDisplay(a);
+            RirekiKensuuDisplay(null);
+            TotalFeeDisplay(null);
 
             DataTable dtData = new DataTable();
 
@@ -484,8 +482,7 @@ namespace ETCPRO6
             if (intDeleteType == 0)
             {
                 //全件削除する。
-                string strTmp = ClsGlobal.clsMainDB._strAllDeleteMoji;
-                ClsGlobal.clsMainDB.DataTableDataDelete(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, strTmp);
+                ClsGlobal.clsMainDB.DataTableDataDelete(ClsOleDataBase.EN_TableName.TBL_ETC_DATA, ClsGlobal.clsMainDB._strAllDeleteMoji);
                 this.dataGridView1.DataSource = null;
                 this.dataGridView1.Rows.Clear();
 
