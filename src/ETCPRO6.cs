@@ -678,7 +678,7 @@ namespace ETCPRO6
 			byte bytNM_9 = 6;	// テスト用固定
 
 			//送信データ作成
-			bytCmdData = new byte[6];
+			bytCmdData = new byte[ComCommand.CMD_ET_LEN];
 			int i = (int)ComCommand.EN_CmdSendType.Cmd_ET;
 			bytCmdData[0] = (byte)((i >> 8) & 0xFF);	// コマンド
 			bytCmdData[1] = (byte)(i & 0xFF);
@@ -692,7 +692,7 @@ namespace ETCPRO6
 		// SP（静止状態指定）コマンド生成
 		private bool CmdCode_SP(out byte[] bytCmdData)
 		{
-			bytCmdData = new byte[2];
+			bytCmdData = new byte[ComCommand.CMD_SP_LEN];
 
 			int i = (int)ComCommand.EN_CmdSendType.Cmd_SP;
 			bytCmdData[0] = (byte)((i >> 8) & 0xFF);	// コマンド
@@ -703,7 +703,7 @@ namespace ETCPRO6
 		// LR（切替LR指定）コマンド生成
 		private bool CmdCode_LR(out byte[] bytCmdData, byte[] bytSetData)
 		{
-			bytCmdData = new byte[3];
+			bytCmdData = new byte[ComCommand.CMD_LR_LEN];
 
 			int i = (int)ComCommand.EN_CmdSendType.Cmd_LR;
 			bytCmdData[0] = (byte)((i >> 8) & 0xFF);	// コマンド
