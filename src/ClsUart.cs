@@ -184,15 +184,15 @@ namespace ETCPRO6
                         // Takes the last "(COMn)" in the name. For example, "USB Serial Port
                         // (COM7)" gives "COM7" and key 7.
                         int index = val.LastIndexOf("(COM");
-                        string PortName = val.Substring(index + 1).Replace(")", "");
+                        string strPortName = val.Substring(index + 1).Replace(")", "");
 
                         try
                         {
                             // If the text after COM is not a plain number, Parse throws and the
                             // entry is skipped.
-                            int idx = Int32.Parse(PortName.Replace("COM", ""));
-                            val = PortName;
-                            sp.PortName = PortName;
+                            int idx = Int32.Parse(strPortName.Replace("COM", ""));
+                            val = strPortName;
+                            sp.PortName = strPortName;
                             sp.Open();
                             if ( sp.IsOpen)
                             {

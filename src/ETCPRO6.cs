@@ -679,9 +679,9 @@ namespace ETCPRO6
 
 			//送信データ作成
 			bytCmdData = new byte[ComCommand.CMD_ET_LEN];
-			int i = (int)ComCommand.EN_CmdSendType.Cmd_ET;
-			bytCmdData[0] = (byte)((i >> 8) & 0xFF);	// コマンド
-			bytCmdData[1] = (byte)(i & 0xFF);
+			int intCmd = (int)ComCommand.EN_CmdSendType.Cmd_ET;
+			bytCmdData[0] = (byte)((intCmd >> 8) & 0xFF);	// コマンド
+			bytCmdData[1] = (byte)(intCmd & 0xFF);
 			bytCmdData[2] = 0x4E;						// NMデータ
 			bytCmdData[3] = 0x4D;
 			bytCmdData[4] = bytNM_8;
@@ -694,9 +694,9 @@ namespace ETCPRO6
 		{
 			bytCmdData = new byte[ComCommand.CMD_SP_LEN];
 
-			int i = (int)ComCommand.EN_CmdSendType.Cmd_SP;
-			bytCmdData[0] = (byte)((i >> 8) & 0xFF);	// コマンド
-			bytCmdData[1] = (byte)(i & 0xFF);
+			int intCmd = (int)ComCommand.EN_CmdSendType.Cmd_SP;
+			bytCmdData[0] = (byte)((intCmd >> 8) & 0xFF);	// コマンド
+			bytCmdData[1] = (byte)(intCmd & 0xFF);
 
 			return true;
 		}
@@ -705,9 +705,9 @@ namespace ETCPRO6
 		{
 			bytCmdData = new byte[ComCommand.CMD_LR_LEN];
 
-			int i = (int)ComCommand.EN_CmdSendType.Cmd_LR;
-			bytCmdData[0] = (byte)((i >> 8) & 0xFF);	// コマンド
-			bytCmdData[1] = (byte)(i & 0xFF);
+			int intCmd = (int)ComCommand.EN_CmdSendType.Cmd_LR;
+			bytCmdData[0] = (byte)((intCmd >> 8) & 0xFF);	// コマンド
+			bytCmdData[1] = (byte)(intCmd & 0xFF);
 			// bytSetData must hold at least one byte; the default null from the overload would
 			// throw here.
 			bytCmdData[2] = bytSetData[0];              // 区別

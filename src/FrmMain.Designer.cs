@@ -221,7 +221,7 @@ namespace ETCPRO6
 
         public DialogResult DispMessageResult(ClsMessage.StMsgBoxItem boxItem)
         {
-            DialogResult _res = DialogResult.Cancel;
+            DialogResult dlgResult = DialogResult.Cancel;
 
             // UIスレッド以外からは表示のみ行い、結果はCancelとする
             if (this.InvokeRequired)
@@ -230,9 +230,9 @@ namespace ETCPRO6
             }
             else
             {
-                _res = MessageBox.Show(this, boxItem.strMessage, boxItem.strTitol, boxItem.buttons, boxItem.icon, MessageBoxDefaultButton.Button1);
+                dlgResult = MessageBox.Show(this, boxItem.strMessage, boxItem.strTitol, boxItem.buttons, boxItem.icon, MessageBoxDefaultButton.Button1);
             }
-            return _res;
+            return dlgResult;
         }
 
         #endregion

@@ -203,23 +203,23 @@ namespace ETCPRO6
 
         private void mnuPopUpCopy_Click(object sender, EventArgs e)
         {
-            string s;
+            string strCopy;
             if(this._popCopy == PopUpCopyType.Count)
             {
                 // 件数のコピー
-                s = this.lblCountValue.Text;
+                strCopy = this.lblCountValue.Text;
             }
             else
             {
                 // 合計のコピー
-                s = this.lblSumValue.Text;
+                strCopy = this.lblSumValue.Text;
             }
             // Drops the last character of the label text, so a 4-character text copies as its
             // first 3. The text must hold at least one character, or Substring throws.
-            s = s.Substring(0, s.Length - 1);
+            strCopy = strCopy.Substring(0, strCopy.Length - 1);
 
             // With true, the copied text stays on the clipboard after the application exits.
-            Clipboard.SetDataObject(s, true);
+            Clipboard.SetDataObject(strCopy, true);
         }
 
         /// <summary>

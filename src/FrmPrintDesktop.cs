@@ -132,7 +132,7 @@ namespace ETCPRO6
 
         public DialogResult DispMessageResult(ClsMessage.StMsgBoxItem boxItem)
         {
-            DialogResult _res = DialogResult.Cancel;
+            DialogResult dlgResult = DialogResult.Cancel;
 
             if (this.InvokeRequired)
             {
@@ -140,9 +140,9 @@ namespace ETCPRO6
             }
             else
             {
-                _res = MessageBox.Show(this, boxItem.strMessage, boxItem.strTitol, boxItem.buttons, boxItem.icon, MessageBoxDefaultButton.Button1);
+                dlgResult = MessageBox.Show(this, boxItem.strMessage, boxItem.strTitol, boxItem.buttons, boxItem.icon, MessageBoxDefaultButton.Button1);
             }
-            return _res;
+            return dlgResult;
         }
 
         protected override void Dispose(bool disposing)
