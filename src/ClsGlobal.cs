@@ -45,14 +45,12 @@ namespace ETCPRO6
             clsCondSelectInpInfo = new ClsCondSelectInpInfo();
 
             // マスターデータベースオブジェクト生成
-            string strMasterDbPath = System.Windows.Forms.Application.StartupPath;
             // Both database files are expected beside the executable. Moving them requires
             // changing these paths.
-            clsMasterDB = new ClsOleDataBase(strMasterDbPath + @"\ETC_MST.mdb");
+            clsMasterDB = new ClsOleDataBase(System.Windows.Forms.Application.StartupPath + @"\ETC_MST.mdb");
 
             // メインデータベースオブジェクト生成
-            string strMainDbPath = System.Windows.Forms.Application.StartupPath;
-            clsMainDB = new ClsOleDataBase(strMainDbPath + @"\ETC_DAT.mdb");
+            clsMainDB = new ClsOleDataBase(System.Windows.Forms.Application.StartupPath + @"\ETC_DAT.mdb");
         }
     }
 }

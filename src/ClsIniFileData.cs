@@ -131,7 +131,6 @@ namespace ETCPRO6
         public void IniFile_Read()
         {
             Initialize();
-            int intRet = 0;
             uint r;
             string strValue;
 
@@ -151,7 +150,6 @@ namespace ETCPRO6
             // buffer capacity minus the terminator.
             StringBuilder lpReturnedString = new StringBuilder(256);
             lpReturnedString.Clear();
-            intRet = 0;
             strValue = "";
             r = GetPrivateProfileString("ETCPRO", "AppPath", "",
                                         lpReturnedString, (uint)lpReturnedString.Capacity,
@@ -163,7 +161,6 @@ namespace ETCPRO6
             {
                 ClsIniFileData.IniFile_Write(EN_IniItem.AppPath);
             }
-            intRet++;
 
 
             lpReturnedString.Clear();
@@ -182,7 +179,6 @@ namespace ETCPRO6
             {
                 ClsIniFileData.IniFile_Write(EN_IniItem.CSVPath);
             }
-            intRet++;
 
 
             lpReturnedString.Clear();
@@ -210,7 +206,6 @@ namespace ETCPRO6
             {
                 ClsIniFileData.IniFile_Write(EN_IniItem.ViewSort);
             }
-            intRet++;
 
 
             lpReturnedString.Clear();

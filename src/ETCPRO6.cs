@@ -188,8 +188,7 @@ namespace ETCPRO6
 
 			// The checksum excludes the first byte and the last byte, which is the checksum
 			// itself.
-			byte src = CalCheckSum(bytData);
-			chksum = (src == bytData[bytData.Length-1]) ? true : false;
+			chksum = (CalCheckSum(bytData) == bytData[bytData.Length-1]) ? true : false;
 
 
 
